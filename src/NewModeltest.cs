@@ -32,7 +32,7 @@ public class NewModeltest : MonoBehaviour, IApplication
 	/// </summary>
 	void Start()
 	{
-		URL url = new URL(this, MonoSingletone<HeadsetManager>.Instance, Application.platform, SystemInfo.deviceModel, SystemInfo.operatingSystem);
+		URL url = new URL(this, MonoSingletone<HeadsetManager>.Instance, UnityEngine.Application.platform, SystemInfo.deviceModel, SystemInfo.operatingSystem);
 		ModelProvider modelProvider = new ModelProvider(url);
 	}
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ValroLin;
 
 /// <summary>
 /// Singleton base; the lifecycle hooks are currently empty.

@@ -1,11 +1,11 @@
 /// <summary>
-/// None is the enum's default value, so new HeadEventData starts with no direction.
+/// none is the enum's default value, so new HeadEventData starts with no direction.
 /// </summary>
 public enum SwipeDirection
 {
-    None, 
-    Up, 
-    Down, 
-    Left, 
-    Right
+    none,
+    left,
+    right,
+    up,
+    down
 }

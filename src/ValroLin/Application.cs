@@ -92,6 +92,27 @@ namespace ValroLin {
             string sessionPath     = this.BuildPath("/Sessions/");
             this.videoPath         = this.BuildPath("/Videos/");
 
+            // DataService pipeline: models cached over JSON files at jsonPath, textures cached over
+            // JPEG files at imagePath over the server; each model type resolves a service object.
+            var http               = new DataService.Utils.HTTP();
+            var cache              = new DataService.Providers.CacheProvider();
+            var local              = new DataService.Providers.LocalProvider(null, cache, http, jsonPath);
+            var cacheRes           = new DataService.Providers.CacheResourceProvider();
+            var localRes           = new DataService.Providers.LocalResourceProvider(null, cacheRes, http, imagePath);
+            cache.provider         = local;
+            cacheRes.provider      = localRes;
+            localRes.provider      = new DataService.Providers.RemoteResourceProvider(null, localRes, http);
+            this.Register(cache);
+            this.Register(local);
+            this.Register(new DataService.Models.Category(cache, new DataService.Providers.CategoryResourceProvider()));
+            this.Register(new DataService.Models.Institution(cache, cacheRes));
+            this.Register(new DataService.Models.Location(cache, cacheRes));
+            this.Register(new DataService.Models.Stop(cache, cacheRes));
+            this.Register(new DataService.Models.Photo(cache, cacheRes));
+            this.Register(new DataService.Models.Panorama(cache, cacheRes));
+            this.Register(new DataService.Models.CubicPanorama(cache, cacheRes));
+            this.Register(new DataService.Models.Video(cache, cacheRes));
+
             // These are registered first because the URL constructor below resolves them and must
             // get these exact instances.
             this.Register<Application>(this);

@@ -230,7 +230,7 @@ namespace ValroLin
             bool Shares(Model context);
             bool Catches(object key, object value);
             /// <summary>
-            /// Object here is System.Object, brought in by the using System directive.
+            /// Object here is ValroLin.Internals.Object, this namespace's own type, not System.Object.
             /// </summary>
             List<Object> Rewrite(object value);
         }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using SimpleJSON;
 using ValroLin;
-using ValroLin.Events;
 
 namespace ValroLin.DataService {
     /// <summary>

@@ -1,5 +1,4 @@
 using ValroLin.Internals;
-using ValroLin.ErrorHandler;
 using ValroLin.DataService.Models;
 using ValroLin.DataService.Providers;
 

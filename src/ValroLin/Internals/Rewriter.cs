@@ -61,13 +61,6 @@ namespace ValroLin.Internals
         }
     }
 
-    public interface IReference
-    {
-        string Name();
-        string URL();
-        Node Task(WWW node);
-    }
-
     /// <summary>
     /// Placeholder for content at a URL. When the download completes, Task swaps this reference out
     /// of its parent for the rewritten result.
@@ -200,14 +193,6 @@ namespace ValroLin.Internals
             Utilities.AsKeyValuePair(value, ref key, ref rterm);
             return Rewrite(key, rterm);
         }
-    }
-
-    public interface IRule
-    {
-        int Specificity();
-        bool Shares(Model context);
-        bool Catches(object key, object value);
-        List<Object> Rewrite(object value);
     }
 
     /// <summary>

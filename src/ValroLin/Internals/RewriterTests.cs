@@ -179,7 +179,7 @@ namespace ValroLin.Internals
                 new Rule<string, WWW>((WWW value) => { var node = AdvancedRuleset().Rewrite(SimpleJSON.JSON.Parse(value.text)).First() as Node; return node.connections.ToList(); }, (string key, WWW value) => { return key == "full location"; }, Model.Any),
                 new Rule<string, WWW>((WWW value) => { var node = AdvancedRuleset().Rewrite(SimpleJSON.JSON.Parse(value.text)); return node; }, (string key, WWW value) => { return key == "node"; }, Model.Any),
                 new Rule<string, WWW>((WWW value) => { return Utilities.Create<Image>(value.texture); }, (string key, WWW value) => { return key == "thumbnail" || key.Contains("image"); }, Model.Any),
-				new Rule<string, WWW>((WWW value) => { return null; }, (string key, WWW value) => { return !value.Success(); }, Model.None),
+				new Rule<string, WWW>((WWW value) => { return (List<Object>)null; }, (string key, WWW value) => { return !value.Success(); }, Model.None),
             };
             rewriter = new Rewriter(ruleset);
             return rewriter;

@@ -374,7 +374,7 @@ namespace ValroLin.Services
         private string BuildDirectory(string suffix)
         {
             // The suffix carries both slashes, so file names can be appended directly.
-            string dir = Application.persistentDataPath + suffix;
+            string dir = UnityEngine.Application.persistentDataPath + suffix;
 
             if (!Directory.Exists(dir))
             {

@@ -179,7 +179,7 @@ namespace ValroLin.UI
           secondVideoRenderer.transform.localScale = Vector3.one;
           secondVideoRenderer.transform.localPosition = Vector3.zero;
           secondVideoRenderer.transform.localEulerAngles = Vector3.zero;
-          if (Application.platform == RuntimePlatform.IPhonePlayer) {
+          if (UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer) {
             videoRenderer.material.SetFloat("_Offset", 0.5f);
             secondVideoRenderer.material.SetFloat("_Offset", 0f);
           } else {

@@ -71,19 +71,19 @@ namespace ValroLin.UI
         {
             UpdateFade();
 
-            if (Input.GetKeyDown(KeyCode.H))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.H))
             {
                 Debug.Log("Hiding Room");
                 Hide();
             }
 
-            if (Input.GetKeyDown(KeyCode.S))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.S))
             {
                 Debug.Log("Showing Room");
                 Show();
             }
 
-            if(!Application.isPlaying)
+            if(!UnityEngine.Application.isPlaying)
             {
             }
 

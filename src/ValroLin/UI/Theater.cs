@@ -50,17 +50,17 @@ namespace ValroLin.UI
         {
             UpdateFade();
 
-            if (Input.GetKeyDown(KeyCode.H))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.H))
             {
                 Hide();
             }
 
-            if (Input.GetKeyDown(KeyCode.S))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.S))
             {
                 Show();
             }
 
-            if (!Application.isPlaying)
+            if (!UnityEngine.Application.isPlaying)
             {
             }
 

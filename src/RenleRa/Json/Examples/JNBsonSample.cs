@@ -18,7 +18,7 @@ namespace RenleRa.Json.Examples
             model.FloatValue = 4.98f;
             model.StringValue = "Simple Object";
             model.IntList = new List<int>(new int[] { 4, 7, 25, 34 });
-            model.ObjectType = RenleRa.Json.JNObjectType.BaseClass;
+            model.ObjectType = JNObjectType.BaseClass;
 
             byte[] data = new byte[] { };
             using (MemoryStream ms = new MemoryStream())

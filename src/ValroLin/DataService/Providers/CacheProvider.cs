@@ -2,7 +2,6 @@ using System;
 using System.Xml.Schema;
 using System.Collections.Generic;
 
-using ValroLin.DataService.Serializers;
 using ValroLin.Internals;
 
 namespace ValroLin.DataService.Providers

@@ -6,7 +6,6 @@ using Microsoft.Win32.SafeHandles;
 using UnityEngine;
 
 using ValroLin.Internals;
-using ValroLin.ErrorHandler;
 
 namespace ValroLin.DataService.Providers
 {

@@ -6,9 +6,7 @@ using Microsoft.Win32.SafeHandles;
 using UnityEngine;
 
 using ValroLin.Internals;
-using ValroLin.DataService.Serializers;
 using ValroLin.DataService.Models;
-using ValroLin.ErrorHandler;
 
 namespace ValroLin.DataService.Providers
 {

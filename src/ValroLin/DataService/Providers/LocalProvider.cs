@@ -1,6 +1,5 @@
 using System;
 using ValroLin.DataService.Utils;
-using ValroLin.DataService.Model;
 using ValroLin.DataService.Providers;
 using SimpleJSON;
 using System.IO;

@@ -1,6 +1,5 @@
 using System;
 using ValroLin.DataService.Utils;
-using ValroLin.DataService.Model;
 using System.IO;
 using UnityEngine;
 using ValroLin.DataService;

@@ -1,5 +1,4 @@
 using System;
-using ValroLin.DataService.Model;
 using ValroLin.DataService.Utils;
 using UnityEngine;
 

@@ -121,7 +121,7 @@ namespace ValroLin.MVC.View
 
 			// Only the video branch stops the audio guide; an audio guide leaves a running video
 			// as it is.
-			if (gvm.guideType == GuideViewModel.GuideType.VIDEO)
+			if (gvm.guideType == GuideViewModel.GuideType.Video)
 			{
 				this.videoGuide.Play (gvm);
 				this.audioGuide.Stop ();

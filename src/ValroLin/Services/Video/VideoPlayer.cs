@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using U2DBG;
 using UnityEngine;
 
 namespace ValroLin.Services.Video
@@ -38,7 +37,7 @@ namespace ValroLin.Services.Video
 
 		public string BuildPath(string suffix)
 		{
-			var path = Application.persistentDataPath + suffix;
+			var path = UnityEngine.Application.persistentDataPath + suffix;
 			if(!Directory.Exists(path))
 				Directory.CreateDirectory(path);
 			return path;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Runtime.InteropServices;
 using System;
-using ValroLin.Utilities;
 
 namespace ValroLin.Services.Video
 {

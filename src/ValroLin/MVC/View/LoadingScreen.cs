@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ValroLin.MVC.View
+{
+    /// <summary>
+    /// Marks the loading screen object the View holds.
+    /// </summary>
+    public class LoadingScreen : MonoBehaviour
+    {
+    }
+}
