@@ -68,8 +68,10 @@ namespace Example
 
         public void Run(float seconds) => EngineHost.Run(seconds);
 
+        /// <summary>Active objects not faded out by a CanvasGroup.</summary>
         static IEnumerable<GameObject> Visible() =>
-            UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy);
+            UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+                .Where(g => g.activeInHierarchy && g.GetComponentsInParent<CanvasGroup>().All(c => c.alpha > 0));
 
         /// <summary>A visible object named so, or the clickable object whose label reads so.</summary>
         public static GameObject Find(string label)
@@ -99,7 +101,7 @@ namespace Example
                 var page = Visible().Select(g => g.GetComponent<SplineWalker>()).FirstOrDefault(w => w != null && Math.Abs(w.currentTime - 0.5f) < 0.01f);
                 if (page != null)
                     s.AppendLine("List: " + string.Join(" | ", page.GetComponentsInChildren<ContentItem>().Select(Item)));
-                var dots = Visible().Where(g => g.name.StartsWith("SelectorDot") || g.name.StartsWith("EmptyDot")).ToList();
+                var dots = Find("Pagination").GetComponentsInChildren<Transform>().Where(d => d.name.Contains("Dot")).ToList();
                 if (dots.Count > 0)
                     s.AppendLine("Pages: " + string.Concat(dots.Select(d => d.name.StartsWith("Selector") ? "●" : "○")));
                 var letters = Scene.Get<LettersList>(contentView, "lettersList");
@@ -124,10 +126,16 @@ namespace Example
             }
             var player = Scene.App.Resolve<VideoPlayer>();
             if (player != null && player.CurrentVideoLink != null)
-                s.AppendLine("Video: " + player.vState + " " + player.CurrentVideoLink);
+            {
+                s.AppendLine("Video: " + player.vState + (player.IsPlaying() ? " playing " : " paused ") + player.CurrentVideoLink);
+                var controls = player.GetComponent<VideoControl>();
+                if (controls.Title.text != "")
+                    s.AppendLine("Controls: " + controls.Title.text + " " + Scene.Get<Text>(controls, "currentTimeText").text + " / " + Scene.Get<Text>(controls, "durationText").text
+                        + (Scene.Get<GameObject>(controls, "bufferingMessage").activeSelf ? " buffering" : ""));
+            }
             var audio = Find("AudioGuide");
             if (audio != null && audio.GetComponent<AudioGuide>().CurrentGuideVM != null)
-                s.AppendLine("Audio guide: " + (audio.GetComponent<AudioSource>().isPlaying ? "playing " : "stopped ") + audio.GetComponent<AudioGuide>().CurrentGuideVM.URL);
+                s.AppendLine("Audio guide: " + audio.GetComponent<AudioGuide>().CurrentGuideVM.URL);
             var guide = Find("VideoGuide");
             if (guide != null && guide.GetComponent<VideoGuide>().CurrentGuideVM != null)
                 s.AppendLine("Video guide: " + guide.GetComponent<VideoGuide>().CurrentGuideVM.URL);

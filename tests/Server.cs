@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Xunit;
 
@@ -15,9 +16,10 @@ namespace Tests
     /// </summary>
     public static class Server
     {
-        public const int Port = 18089;
-        public static readonly string Repo = FindRepo();
-        public static readonly string SessionLog = Path.Combine(Path.GetTempPath(), "valrolin-tests-sessions.log");
+        public static readonly int Port = FreePort();
+        public static readonly string Repo = Path.GetFullPath(Path.Combine(SourceDir(), ".."));
+        public static readonly string SessionLog = Path.Combine(Path.GetTempPath(), "valrolin-sessions-" + Guid.NewGuid().ToString("N") + ".log");
+        public static readonly System.Collections.Generic.List<string> Requests = new System.Collections.Generic.List<string>();
         static Process process;
 
         static Server()
@@ -25,11 +27,15 @@ namespace Tests
             Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Port);
         }
 
-        static string FindRepo()
+        static string SourceDir([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
+
+        static int FreePort()
         {
-            var dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "ValroLin.sln"))) dir = Path.GetDirectoryName(dir);
-            return dir;
+            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public static void Start(bool forceUpdate = false)
@@ -44,7 +50,8 @@ namespace Tests
             info.Environment.Remove("HTTP_PROXY");
             process = Process.Start(info);
             process.StandardOutput.ReadLine();
-            process.StandardOutput.ReadToEndAsync();
+            var output = process.StandardOutput;
+            new Thread(() => { string line; while ((line = output.ReadLine()) != null) lock (Requests) Requests.Add(line); }) { IsBackground = true }.Start();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => Stop();
         }
 

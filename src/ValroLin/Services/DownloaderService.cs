@@ -259,6 +259,8 @@ namespace ValroLin.Services
                                 // the cache.
                                 if (this.currentStatus == ConnectionVerifier.Status.NetVerified)
                                 {
+                                    // The handler still hears of the failure (DownloadRawImage answers null).
+                                    if (dwnObj.handler != null) dwnObj.handler.Invoke(www);
                                     break;
                                 }
                             }

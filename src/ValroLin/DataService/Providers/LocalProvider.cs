@@ -163,6 +163,10 @@ namespace ValroLin.DataService.Providers {
 			// get the number of files
 			int n_files = files.Length;
 
+			// no files of this type: a miss
+			if (n_files == 0)
+				callback (null);
+
 			// create new container for items
 			JSONNode[] items = new JSONNode[files.Length];
 

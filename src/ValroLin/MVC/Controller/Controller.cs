@@ -18,6 +18,7 @@ namespace ValroLin.MVC.Controller
     public class Controller : IController
     {
         private const string HOME_BACKGROUND_RESOURCE_PATH = "UI/CategoryBackgrounds/home";
+        private const string HOTSPOT_RESOURCE_PATH = "UI/Hotspot/Hotspot";
 
         /// <summary>
         /// Construction order matters: the view must have this controller registered before Home
@@ -474,7 +475,7 @@ namespace ValroLin.MVC.Controller
             foreach (HotspotModel hotspotModel in hotspots)
             {
                 HotspotViewModel hotspotVM = new HotspotViewModel(string.Empty, hotspotModel.coordinates.ToArray(),
-                    string.Empty);
+                    HOTSPOT_RESOURCE_PATH);
                 hotspotList.Add(hotspotVM);
             }
 

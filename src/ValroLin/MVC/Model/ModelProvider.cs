@@ -252,6 +252,8 @@ namespace ValroLin.MVC.Model
                         var newVideo = model.tours.SelectMany(t => t.stops).SelectMany(s => s.videos).DistinctBy(p => p.id)
                             .ToDictionary(p => p.id, p => p);
                         loadedVideosData = loadedVideosData.Concat(newVideo).GroupBy(d => d.Key).Distinct().ToDictionary(d => d.Key, d => d.First().Value);
+                        var newPhoto = model.tours.SelectMany(t => t.stops).SelectMany(s => s.photos).DistinctBy(p => p.photoid).ToDictionary(p => p.photoid, p => p);
+                        loadedPhotosData = loadedPhotosData.Concat(newPhoto).GroupBy(d => d.Key).ToDictionary(d => d.Key, d => d.First().Value);
 
                         // Keyed by the loc_id in the reply, not the requested id; if they differ,
                         // the cache check never hits and later downloads throw on Add.
@@ -278,7 +280,6 @@ namespace ValroLin.MVC.Model
 
         public PhotoModel GetPhoto(int id)
         {
-            // Nothing in this class fills the photo cache.
             return loadedPhotosData[id];
         }
 

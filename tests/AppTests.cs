@@ -1,0 +1,304 @@
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+using ValroLin.Input;
+using ValroLin.Services.Video;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The app's jobs, driven through the example's scene the way a user drives it.</summary>
+    public class AppTests
+    {
+        static Host App(string link = null)
+        {
+            Server.Start();
+            var host = new Host(Server.DataFolder(), link);
+            host.Run(3);
+            return host;
+        }
+
+        /// <summary>Looks at a button or item until its gaze clicks it, looks away, lets it settle.</summary>
+        static string Click(Host host, string label, float settle = 2)
+        {
+            Assert.Equal("", host.Do("look " + label));
+            host.Run(1.2f);
+            host.Do("away");
+            host.Run(settle);
+            return host.Screen();
+        }
+
+        const string Colleges = "List: Birch College [16x8] | Aspen Academy [16x8] | 3 Rivers College [16x8] | Alder University [16x8]";
+        const string MainQuad = "List: Quad Entrance [16x8] | Clock Tower [16x8] | Clock Tower [16x8] | Chapel [16x8]";
+
+        [Fact]
+        public void HomeListsFeaturedLocationsAndCategories()
+        {
+            var screen = App().Screen();
+            Assert.Contains("List: Main Quad [16x8] | Library [16x8] | East Wing [16x8] | Grand Lobby [16x8]", screen);
+            Assert.Contains("Pages: ●○", screen);
+            Assert.Contains("Categories: Colleges | Travel | Hotels", screen);
+            Assert.Contains("Background: home", screen);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void CategoryListsInstitutionsOrOpensTheOnlyOne()
+        {
+            var host = App();
+            var screen = Click(host, "Colleges");
+            Assert.Contains("Title: COLLEGES", screen);
+            Assert.Contains(Colleges, screen);
+            Assert.Contains("Letters: ALL # A B C", screen);
+            Assert.DoesNotContain("Categories:", screen);
+
+            Click(host, "Home");
+            screen = Click(host, "Travel");
+            Assert.Contains("List: East Wing [16x8] | West Wing [16x8]", screen);
+        }
+
+        [Fact]
+        public void InstitutionListsLocationsOrOpensTheOnlyOne()
+        {
+            var host = App();
+            Click(host, "Colleges");
+            Assert.Contains("List: Main Quad [16x8] | Library [16x8] | Stadium [16x8] | Science Hall [16x8]", Click(host, "Alder University"));
+            Click(host, "back");
+            var screen = Click(host, "Birch College", 4);
+            Assert.Contains("Media: MediaPanoramaSpherical 16x8", screen);
+        }
+
+        [Fact]
+        public void LocationListsPanoramasThenVideosAndOpensTheFirst()
+        {
+            var host = App();
+            var screen = Click(host, "Main Quad", 3);
+            Assert.Contains("Stop: Quad Entrance", screen);
+            Assert.Contains("Media: MediaPanoramaSpherical 16x8", screen);
+            screen = Click(host, "showMenu");
+            Assert.Contains("Title: MAIN QUAD", screen);
+            Assert.Contains(MainQuad, screen);
+            host.Do("swipe left");
+            Assert.Contains("List: Chapel [16x8] | Fountain [16x8] | Sculpture Garden [16x8]", host.Screen());
+        }
+
+        [Fact]
+        public void PagesTurnByButtonsAndSwipes()
+        {
+            var host = App();
+            Click(host, "Colleges");
+            var screen = Click(host, "NextPage");
+            Assert.Contains("List: Cedar Institute [16x8]", screen);
+            Assert.Contains("Pages: ○●", screen);
+            Assert.Contains("PreviousPage", screen);
+            Assert.DoesNotContain("NextPage", screen);
+            host.Do("swipe right");
+            Assert.Contains(Colleges, host.Screen());
+            Assert.Contains("Pages: ●○", host.Screen());
+            host.Do("swipe right");
+            Assert.Contains(Colleges, host.Screen());
+            host.Do("swipe left");
+            Assert.Contains("List: Cedar Institute [16x8]", host.Screen());
+        }
+
+        [Fact]
+        public void LetterFilterKeepsMatchingItemsSorted()
+        {
+            var host = App();
+            Click(host, "Colleges");
+            Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", Click(host, "A"));
+            Assert.Contains("List: 3 Rivers College [16x8]\n", Click(host, "#"));
+            var screen = Click(host, "ALL");
+            Assert.Contains(Colleges, screen);
+            Assert.Contains("Pages: ●○", screen);
+        }
+
+        [Fact]
+        public void BackHomeRecenterAndMenu()
+        {
+            var host = App();
+            Click(host, "Colleges");
+            Click(host, "A");
+            Click(host, "Alder University");
+            var screen = Click(host, "back");
+            Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", screen);
+            screen = Click(host, "back");
+            Assert.Contains("Categories: Colleges | Travel | Hotels", screen);
+
+            Click(host, "Main Quad", 3);
+            Assert.Contains("Categories: Colleges | Travel | Hotels", Click(host, "home"));
+
+            host.Do("turn 90");
+            Click(host, "recenterButton", 6);
+            Assert.InRange(host.Scene.View.transform.Find("UIElements").eulerAngles.y, 85, 95);
+
+            Click(host, "Main Quad", 3);
+            Click(host, "NextStop", 3);
+            Assert.Contains("Video guide:", host.Screen());
+            Click(host, "showMenu");
+            Assert.False(host.Scene.App.Resolve<VideoPlayer>().IsPlaying());
+            Assert.Contains(MainQuad, host.Screen());
+            var hidden = Click(host, "hideMenu");
+            Assert.DoesNotContain("List:", hidden);
+            Assert.True(host.Scene.App.Resolve<VideoPlayer>().IsPlaying());
+        }
+
+        [Fact]
+        public void GazeFillsClicksAndDrainsTapClicksAtOnce()
+        {
+            var host = App();
+            var next = Host.Find("NextPage").GetComponent<GazeButton>();
+            host.Do("look NextPage");
+            host.Run(0.5f);
+            Assert.InRange(next.CurrentGazeTime, 0.3f, 0.8f);
+            Assert.Equal(ValroLin.Crosshair.CrosshairState.ReticalLarge, ValroLin.Crosshair.Instance.currentState);
+            host.Do("away");
+            host.Run(1);
+            Assert.Equal(0, next.CurrentGazeTime);
+            Assert.Equal(ValroLin.Crosshair.CrosshairState.Dot, ValroLin.Crosshair.Instance.currentState);
+            Assert.Contains("Pages: ●○", host.Screen());
+
+            host.Do("look Colleges");
+            host.Do("tap");
+            Assert.Contains("Title: COLLEGES", host.Screen());
+        }
+
+        [Fact]
+        public void PanoramaDownloadsFadesInAndShowsItsTitle()
+        {
+            var host = App();
+            Assert.Equal("", host.Do("look Main Quad"));
+            host.Run(1.2f);
+            host.Do("away");
+            host.Run(0.6f);
+            Assert.Contains("Toast: Quad Entrance", host.Screen());
+            host.Run(3);
+            var screen = host.Screen();
+            Assert.Contains("Media: MediaPanoramaSpherical 16x8", screen);
+            Assert.Contains("Stop: Quad Entrance", screen);
+            Assert.DoesNotContain("Loading", screen);
+            Assert.Contains(Server.Requests, r => r.Contains("p1001_4096.jpg"));
+        }
+
+        [Fact]
+        public void VideosPlayWithControlsAndStopWhenLeft()
+        {
+            var host = App();
+            Click(host, "Main Quad", 3);
+            Click(host, "NextStop", 3);
+            var screen = Click(host, "NextStop", 3);
+            Assert.Contains("Media: MediaVideoSpherical", screen);
+            Assert.Contains("Video: Ready playing http://cdn.example/media/80175/v2001.mp4", screen);
+            Assert.Contains("Controls: Clock Tower", screen);
+            host.Run(12);
+            Assert.Contains("Video: Ended", host.Screen());
+            Click(host, "Replay", 1);
+            Assert.Contains(" playing ", host.Screen());
+            screen = Click(host, "back");
+            Assert.DoesNotContain(" playing ", screen);
+        }
+
+        [Fact]
+        public void GuidesPlayWithTheStopMuteAndAreReplaced()
+        {
+            var host = App();
+            var screen = Click(host, "Main Quad", 3);
+            Assert.Contains("Audio guide: http://cdn.example/media/80175/audio/quad_en.mp3", screen);
+            screen = Click(host, "NextStop", 3);
+            Assert.DoesNotContain("Audio guide:", screen);
+            Assert.Contains("Video guide:", screen);
+            screen = Click(host, "VideoGuideMute", 1);
+            Assert.DoesNotContain("Video guide:", screen);
+        }
+
+        [Fact]
+        public void StopNavigationOpensNeighboursAndStopsAtTheEnds()
+        {
+            var host = App();
+            var screen = Click(host, "Main Quad", 3);
+            Assert.DoesNotContain("PreviousStop", screen);
+            Assert.Contains("NextStop", screen);
+            Assert.Contains("Stop: Clock Tower", Click(host, "NextStop", 3));
+            Assert.Contains("Stop: Quad Entrance", Click(host, "PreviousStop", 3));
+        }
+
+        [Fact]
+        public void ClientRestrictionStopsMediaPastTheAllowance()
+        {
+            var host = App();
+            Click(host, "Colleges");
+            Click(host, "Alder University");
+            var screen = Click(host, "Stadium", 3);
+            Assert.Contains("Stop: Field", screen);
+            screen = Click(host, "NextStop", 1);
+            Assert.Contains("Toast: This Institution doesn't subscribe to virtual reality.", screen);
+            Assert.Contains("Stop: Field", screen);
+        }
+
+        [Fact]
+        public void DeepLinkOpensPhotoWithHotspots()
+        {
+            var host = App("vrtours://open?inst_id=10&loc_id=80175&media_id=3001&media_type=photo");
+            host.Run(3);
+            var screen = host.Screen();
+            Assert.Contains("Media: PhotoContentItem 16x8", screen);
+            var hotspots = Object.FindObjectsOfType<ValroLin.MVC.View.HotspotBehaviour>();
+            Assert.Equal(2, hotspots.Length);
+            Assert.Contains(hotspots, h => Vector3.Distance(h.transform.position, new Vector3(1, 0, 0)) < 0.01f);
+        }
+
+        [Fact]
+        public void DeepLinkOpensInstitutionLocationAndMedia()
+        {
+            var host = App("vrtours://open?inst_id=10&loc_id=80175&media_id=1002&media_type=panorama");
+            var screen = host.Screen();
+            Assert.DoesNotContain("Categories:", screen);
+            Assert.Contains("Media: MediaPanoramaSpherical 16x8", screen);
+            Assert.Contains("Video guide: http://cdn.example/media/80175/guides/clock_tower.mp4", screen);
+            Assert.Contains("Categories: Colleges | Travel | Hotels", Click(host, "home"));
+
+            host = App("vrtours://open?inst_id=10&loc_id=80175&media_id=1002&media_type=sound");
+            screen = host.Screen();
+            Assert.Contains(MainQuad, screen);
+            Assert.DoesNotContain("Media:", screen);
+        }
+
+        [Fact]
+        public void ForcedUpdateShowsTheUpdateScreenAndNoList()
+        {
+            Server.Start(forceUpdate: true);
+            try
+            {
+                var host = new Host(Server.DataFolder());
+                host.Run(3);
+                Assert.StartsWith("FORCED UPDATE", host.Screen());
+            }
+            finally { Server.Stop(); }
+        }
+
+        [Fact]
+        public void OfflineServesWhatWasDownloadedFromTheCache()
+        {
+            var host = App();
+            Click(host, "Colleges");
+            Click(host, "home");
+            Server.Stop();
+            host.Run(3);
+            var screen = Click(host, "Colleges");
+            Assert.Contains(Colleges, screen);
+            Server.Start();
+        }
+
+        [Fact]
+        public void SessionsAreCreatedOnEnteringAndUpdatedOnLeaving()
+        {
+            var host = App();
+            Click(host, "Main Quad", 3);
+            Click(host, "home");
+            var calls = File.ReadAllLines(Server.SessionLog);
+            Assert.Contains(calls, c => c.StartsWith("createSessionData") && c.Contains("80175") && c.Contains(SystemInfo.deviceUniqueIdentifier));
+            Assert.Contains(calls, c => c.StartsWith("updateSessionData") && c.Contains("elapsedTime="));
+        }
+    }
+}
