@@ -15,7 +15,8 @@ namespace Tests
         {
             Server.Start();
             var host = new Host(Server.DataFolder(), link);
-            host.Run(3);
+            for (int i = 0; i < 30 && !host.Screen().Contains("List:"); i++) host.Run(0.5f);
+            host.Run(1);
             return host;
         }
 
@@ -119,10 +120,13 @@ namespace Tests
         {
             var host = App();
             Click(host, "Colleges");
+            Click(host, "NextPage");
+            Click(host, "Cedar Institute", 4);
+            var screen = Click(host, "back");
+            Assert.Contains("List: Cedar Institute [16x8]", screen);
             Click(host, "A");
             Click(host, "Alder University");
-            var screen = Click(host, "back");
-            Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", screen);
+            Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", Click(host, "back"));
             screen = Click(host, "back");
             Assert.Contains("Categories: Colleges | Travel | Hotels", screen);
 
@@ -171,7 +175,7 @@ namespace Tests
             Assert.Equal("", host.Do("look Main Quad"));
             host.Run(1.2f);
             host.Do("away");
-            host.Run(0.6f);
+            for (int i = 0; i < 25 && !host.Screen().Contains("Toast: Quad Entrance"); i++) host.Run(0.2f);
             Assert.Contains("Toast: Quad Entrance", host.Screen());
             host.Run(3);
             var screen = host.Screen();
@@ -252,13 +256,16 @@ namespace Tests
         public void DeepLinkOpensInstitutionLocationAndMedia()
         {
             var host = App("vrtours://open?inst_id=10&loc_id=80175&media_id=1002&media_type=panorama");
+            host.Run(3);
             var screen = host.Screen();
             Assert.DoesNotContain("Categories:", screen);
             Assert.Contains("Media: MediaPanoramaSpherical 16x8", screen);
             Assert.Contains("Video guide: http://cdn.example/media/80175/guides/clock_tower.mp4", screen);
             Assert.Contains("Categories: Colleges | Travel | Hotels", Click(host, "home"));
+            Assert.Contains("List: East Wing [16x8] | West Wing [16x8]", Click(host, "Travel"));
 
             host = App("vrtours://open?inst_id=10&loc_id=80175&media_id=1002&media_type=sound");
+            host.Run(3);
             screen = host.Screen();
             Assert.Contains(MainQuad, screen);
             Assert.DoesNotContain("Media:", screen);

@@ -154,6 +154,7 @@ namespace ValroLin.MVC.Controller
             }
             
             deepLinkManager.ShouldDeepLink = false;
+            isDeepLinking = false;
             
             view.HideMedia();
 

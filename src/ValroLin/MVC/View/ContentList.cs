@@ -265,6 +265,11 @@ namespace ValroLin.MVC.View
         {
             isScrolling = false;
             contentPages.Remove(walker.gameObject);
+            // The page that lands in view becomes the last child, as SetSelectedContentItem expects.
+            if (walker.currentTime == 0.5f)
+            {
+                walker.transform.SetAsLastSibling();
+            }
 
             // check if the page is offscreen
             if (walker.currentTime == 0 || walker.currentTime == 1)
