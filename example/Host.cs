@@ -122,7 +122,8 @@ namespace Example
             foreach (var media in Visible().Where(g => g.GetComponent<ValroLin.IMedia>() != null))
             {
                 var texture = media.GetComponentInChildren<Renderer>().material.mainTexture;
-                s.AppendLine("Media: " + media.name.Replace("(Clone)", "") + (texture != null ? " " + texture.width + "x" + texture.height : " (loading)"));
+                s.AppendLine("Media: " + media.name.Replace("(Clone)", "") + (texture != null ? " " + texture.width + "x" + texture.height : " (loading)")
+                    + (media.GetComponentsInChildren<Renderer>().Length > 1 ? " stereo" : ""));
             }
             var player = Scene.App.Resolve<VideoPlayer>();
             if (player != null && player.CurrentVideoLink != null)
@@ -142,9 +143,9 @@ namespace Example
             var toast = Find("ToastText");
             if (toast != null && toast.GetComponent<Text>().color.a > 0.05f && toast.GetComponent<Text>().text != "")
                 s.AppendLine("Toast: " + toast.GetComponent<Text>().text);
-            var crosshair = Find("CrosshairText");
-            if (crosshair != null && crosshair.GetComponent<Text>().text != "")
-                s.AppendLine("Crosshair: " + crosshair.GetComponent<Text>().text);
+            var gazed = EngineHost.GazeTarget != null ? EngineHost.GazeTarget.GetComponent<GazeButton>() : null;
+            s.AppendLine("Crosshair: " + ValroLin.Crosshair.Instance.currentState + " " + Find("CrosshairText").GetComponent<Text>().text
+                + (gazed != null ? " gauge " + Math.Min(1, gazed.CurrentGazeTime / gazed.GazeTriggerTime).ToString("0.00", CultureInfo.InvariantCulture) : ""));
             var background = Find("Background");
             if (background != null && background.GetComponent<Renderer>().material.mainTexture != null)
                 s.AppendLine("Background: " + background.GetComponent<Renderer>().material.mainTexture.name);

@@ -194,13 +194,19 @@ namespace Tests
             var screen = Click(host, "NextStop", 3);
             Assert.Contains("Media: MediaVideoSpherical", screen);
             Assert.Contains("Video: Ready playing http://cdn.example/media/80175/v2001.mp4", screen);
-            Assert.Contains("Controls: Clock Tower", screen);
+            Assert.Contains("Controls: Clock Tower 00:0", screen);
+            Assert.Contains(" / 00:10", screen);
             host.Run(12);
             Assert.Contains("Video: Ended", host.Screen());
             Click(host, "Replay", 1);
             Assert.Contains(" playing ", host.Screen());
             screen = Click(host, "back");
             Assert.DoesNotContain(" playing ", screen);
+
+            host = App("vrtours://open?inst_id=10&loc_id=80175&media_id=2003&media_type=video");
+            host.Run(3);
+            Assert.Contains("Media: MediaVideoSpherical 1920x1080 stereo", host.Screen());
+            Assert.Contains("Video: Ready playing http://cdn.example/media/80175/v2003.mp4", host.Screen());
         }
 
         [Fact]
@@ -250,6 +256,11 @@ namespace Tests
             var hotspots = Object.FindObjectsOfType<ValroLin.MVC.View.HotspotBehaviour>();
             Assert.Equal(2, hotspots.Length);
             Assert.Contains(hotspots, h => Vector3.Distance(h.transform.position, new Vector3(1, 0, 0)) < 0.01f);
+            var log = new StringWriter();
+            EngineHost.LogWriter = log;
+            Click(host, "Hotspot", 0.5f);
+            EngineHost.LogWriter = null;
+            Assert.Contains("SOME HOTSPOTSELECTED", log.ToString());
         }
 
         [Fact]
