@@ -14,7 +14,12 @@ namespace Tests
         static Host App(string link = null)
         {
             Server.Start();
-            var host = new Host(Server.DataFolder(), link);
+            return Loaded(new Host(Server.DataFolder(), link));
+        }
+
+        /// <summary>Runs frames until a list shows (downloads take real time), then a second more.</summary>
+        static Host Loaded(Host host)
+        {
             for (int i = 0; i < 30 && !host.Screen().Contains("List:"); i++) host.Run(0.5f);
             host.Run(1);
             return host;
@@ -285,10 +290,14 @@ namespace Tests
         [Fact]
         public void ForcedUpdateShowsTheUpdateScreenAndNoList()
         {
+            var host = App();
             Server.Start(forceUpdate: true);
             try
             {
-                var host = new Host(Server.DataFolder());
+                Assert.Equal("", host.Do("look Main Quad"));
+                host.Run(3);
+                Assert.StartsWith("FORCED UPDATE", host.Screen());
+                host = new Host(Server.DataFolder());
                 host.Run(3);
                 Assert.StartsWith("FORCED UPDATE", host.Screen());
             }
@@ -298,14 +307,18 @@ namespace Tests
         [Fact]
         public void OfflineServesWhatWasDownloadedFromTheCache()
         {
-            var host = App();
-            Click(host, "Colleges");
-            Click(host, "home");
-            Server.Stop();
-            host.Run(3);
-            var screen = Click(host, "Colleges");
-            Assert.Contains(Colleges, screen);
             Server.Start();
+            string data = Server.DataFolder();
+            var host = Loaded(new Host(data));
+            Click(host, "Colleges");
+            Server.Stop();
+            try
+            {
+                host = Loaded(new Host(data));
+                Assert.Contains("List: Main Quad [16x8] | Library [16x8] | East Wing [16x8] | Grand Lobby [16x8]", host.Screen());
+                Assert.Contains(Colleges, Click(host, "Colleges"));
+            }
+            finally { Server.Start(); }
         }
 
         [Fact]
