@@ -92,8 +92,7 @@ namespace Tests
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(imagePath + "temp80175.jpg").Take(2));
             Assert.Same(texture, Await<Location>(c => service.LoadTexture(found, c)).Texture);
 
-            var thumbnail = new Texture2D(1, 1);
-            Resources.Register("UI/CategoryThumbnails/Thumbnail_Category_Colleges", thumbnail);
+            var thumbnail = Resources.Load("UI/CategoryThumbnails/Thumbnail_Category_Colleges");
             Assert.Same(thumbnail, Await<Category>(c => app.Resolve<Category>().LoadTexture(new Category("college"), c)).Texture);
 
             local.ClearCache();
