@@ -113,11 +113,14 @@ namespace Tests
         {
             var host = App();
             Click(host, "Colleges");
-            Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", Click(host, "A"));
+            var screen = Click(host, "A");
+            Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", screen);
+            Assert.DoesNotContain("NextPage", screen);
             Assert.Contains("List: 3 Rivers College [16x8]\n", Click(host, "#"));
-            var screen = Click(host, "ALL");
+            screen = Click(host, "ALL");
             Assert.Contains(Colleges, screen);
             Assert.Contains("Pages: ●○", screen);
+            Assert.Contains("NextPage", screen);
         }
 
         [Fact]

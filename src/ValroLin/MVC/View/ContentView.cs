@@ -174,6 +174,11 @@ namespace ValroLin.MVC.View
 			if (contentList != null)
 			{
 				this.contentList.Sort (c);
+				// Sorting starts again at the first page, so the page buttons follow the new length.
+				nextPage.gameObject.SetActive (contentList.CanScroll (false));
+				disabledNext.SetActive (!contentList.CanScroll (false));
+				previousPage.gameObject.SetActive (false);
+				disabledPrevious.SetActive (true);
 			}
 		}
 
