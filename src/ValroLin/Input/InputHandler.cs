@@ -158,7 +158,12 @@ namespace ValroLin.Input
             eventData.clickedObject = go;
             Send<IPointerClickHandler>(go, h => h.OnPointerClick(eventData));
             gazeTime = 0;
-            cooldown = gazeObject != null ? gazeObject.GetComponent<IGaze>().CooldownTime : 0;
+            cooldown = 0;
+            if (gazeObject != null)
+            {
+                gazeObject.GetComponent<IGaze>().CurrentGazeTime = 0;
+                cooldown = gazeObject.GetComponent<IGaze>().CooldownTime;
+            }
         }
 
         private GameObject FindHandler<T>()
