@@ -145,7 +145,7 @@ namespace Example
                 s.AppendLine("Toast: " + toast.GetComponent<Text>().text);
             var gazed = EngineHost.GazeTarget != null ? EngineHost.GazeTarget.GetComponent<GazeButton>() : null;
             s.AppendLine("Crosshair: " + ValroLin.Crosshair.Instance.currentState + " " + Find("CrosshairText").GetComponent<Text>().text
-                + (gazed != null ? " gauge " + Math.Min(1, gazed.CurrentGazeTime / gazed.GazeTriggerTime).ToString("0.00", CultureInfo.InvariantCulture) : ""));
+                + (gazed != null ? " gauge " + Math.Min(1, gazed.CurrentGazeTime).ToString("0.00", CultureInfo.InvariantCulture) : ""));
             var background = Find("Background");
             if (background != null && background.GetComponent<Renderer>().material.mainTexture != null)
                 s.AppendLine("Background: " + background.GetComponent<Renderer>().material.mainTexture.name);

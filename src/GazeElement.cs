@@ -79,7 +79,7 @@ public abstract class GazeElement : MonoBehaviour, IPointerClickHandler, IPointe
     public void OnPointerClick(PointerEventData eventData)
     {
         Debug.Log("CLICKED");
-
+        Selected();
     }
 
     public float CurrentGazeTime { get { return fillPercent; } }

@@ -113,6 +113,7 @@ namespace Tests
         {
             var host = App();
             Click(host, "Colleges");
+            Click(host, "NextPage");
             var screen = Click(host, "A");
             Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", screen);
             Assert.DoesNotContain("NextPage", screen);
@@ -120,7 +121,7 @@ namespace Tests
             screen = Click(host, "ALL");
             Assert.Contains(Colleges, screen);
             Assert.Contains("Pages: ●○", screen);
-            Assert.Contains("NextPage", screen);
+            Assert.Contains("List: Cedar Institute [16x8]", Click(host, "NextPage"));
         }
 
         [Fact]
@@ -161,11 +162,14 @@ namespace Tests
         {
             var host = App();
             var next = Host.Find("NextPage").GetComponent<GazeButton>();
+            next.GazeTriggerTime = 2;
             host.Do("look NextPage");
-            host.Run(0.5f);
-            Assert.InRange(next.CurrentGazeTime, 0.3f, 0.8f);
+            host.Run(1);
+            Assert.InRange(next.CurrentGazeTime, 0.4f, 0.6f);
+            Assert.Contains("gauge 0.5", host.Screen());
             Assert.Equal(ValroLin.Crosshair.CrosshairState.ReticalLarge, ValroLin.Crosshair.Instance.currentState);
             host.Do("away");
+            Assert.InRange(next.CurrentGazeTime, 0.05f, 0.45f);
             host.Run(1);
             Assert.Equal(0, next.CurrentGazeTime);
             Assert.Equal(ValroLin.Crosshair.CrosshairState.Dot, ValroLin.Crosshair.Instance.currentState);
@@ -239,6 +243,11 @@ namespace Tests
             Assert.Contains("NextStop", screen);
             Assert.Contains("Stop: Clock Tower", Click(host, "NextStop", 3));
             Assert.Contains("Stop: Quad Entrance", Click(host, "PreviousStop", 3));
+            for (int i = 0; i < 4; i++) Click(host, "NextStop", 3);
+            screen = Click(host, "showMenu");
+            Assert.Contains("Pages: ○●", screen);
+            Assert.Contains("PreviousPage", screen);
+            Assert.DoesNotContain("NextPage", screen);
         }
 
         [Fact]
@@ -300,9 +309,13 @@ namespace Tests
                 Assert.Equal("", host.Do("look Main Quad"));
                 host.Run(3);
                 Assert.StartsWith("FORCED UPDATE", host.Screen());
-                host = new Host(Server.DataFolder());
-                host.Run(3);
-                Assert.StartsWith("FORCED UPDATE", host.Screen());
+                foreach (var link in new[] { null, "vrtours://open?inst_id=10&loc_id=80175" })
+                {
+                    host = new Host(Server.DataFolder(), link);
+                    host.Run(3);
+                    Assert.StartsWith("FORCED UPDATE", host.Screen());
+                    Assert.Empty(EngineHost.Exceptions);
+                }
             }
             finally { Server.Stop(); }
         }

@@ -360,12 +360,17 @@ namespace Tests
             var go = Obj("HomeButton", r, typeof(MeshRenderer), typeof(BoxCollider));
             Renderer(go);
             var button = go.AddComponent<HomeButton_Generic>();
+            int selected = 0;
+            button.OnSelectedDelegate = () => selected++;
             root.SetActive(true);
             var material = go.GetComponent<Renderer>().material;
             Gaze(go, 0.5f);
             Near(0.5f, material.GetFloat("_Selected"));
             Gaze(null, 0.1f);
             Assert.Equal(0, material.GetFloat("_Selected"));
+            Gaze(go, 1.1f);
+            Assert.Equal(1, selected);
+            Gaze(null, 0.1f);
             button.SetActive(false);
             Assert.False(go.GetComponent<Collider>().enabled || go.GetComponent<Renderer>().enabled);
             Gaze(go, 0.5f);

@@ -83,9 +83,9 @@ namespace ValroLin.Input
             GameObject go = FindHandler<IGaze>();
             if (go != gazeObject)
             {
-                // Coming back to a target resumes from what is left of its gauge.
+                // Coming back to a target resumes from what is left of its gauge (a 0..1 fill).
                 gazeObject = go;
-                gazeTime = go != null ? Mathf.Max(0, go.GetComponent<IGaze>().CurrentGazeTime) : 0;
+                gazeTime = go != null ? Mathf.Max(0, go.GetComponent<IGaze>().CurrentGazeTime) * go.GetComponent<IGaze>().GazeTriggerTime : 0;
                 cooldown = 0;
             }
             if (go == null)
@@ -100,7 +100,7 @@ namespace ValroLin.Input
 
             IGaze gaze = go.GetComponent<IGaze>();
             gazeTime += Time.deltaTime;
-            gaze.CurrentGazeTime = gazeTime;
+            gaze.CurrentGazeTime = gazeTime / gaze.GazeTriggerTime;
             eventData.maxGazeTime = gaze.GazeTriggerTime;
             eventData.gazeTime = Mathf.Clamp01(gazeTime / gaze.GazeTriggerTime);
             gaze.OnGaze(eventData);

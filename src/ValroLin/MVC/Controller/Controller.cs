@@ -244,6 +244,12 @@ namespace ValroLin.MVC.Controller
 
             modelProvider.RetrieveInstitution(Int32.Parse(contentVM.ID), (institutionModel, forceUpdate) =>
             {
+                if (forceUpdate)
+                {
+                    view.ForceUpdate(true);
+                    return;
+                }
+
                 session.OnLocationEnter(0);
 
                 ContentViewModel[] contentViewModels = institutionModel.locations.Select(l => new ContentViewModel(

@@ -175,11 +175,19 @@ namespace ValroLin.MVC.View
 			{
 				this.contentList.Sort (c);
 				// Sorting starts again at the first page, so the page buttons follow the new length.
-				nextPage.gameObject.SetActive (contentList.CanScroll (false));
-				disabledNext.SetActive (!contentList.CanScroll (false));
-				previousPage.gameObject.SetActive (false);
-				disabledPrevious.SetActive (true);
+				FollowPage ();
 			}
+		}
+
+		// Both page buttons follow the page in view, switched as NextPage and PreviousPage switch them.
+		private void FollowPage()
+		{
+			nextPage.enabled = contentList.CanScroll (false);
+			nextPage.gameObject.SetActive (nextPage.enabled);
+			disabledNext.SetActive (!nextPage.enabled);
+			previousPage.enabled = contentList.CanScroll (true);
+			previousPage.gameObject.SetActive (previousPage.enabled);
+			disabledPrevious.SetActive (!previousPage.enabled);
 		}
 
 		public int GetHeight() {
@@ -296,6 +304,7 @@ namespace ValroLin.MVC.View
 			{
 				contentList.SetSelectedContentItem(cvm);
 			}
+			FollowPage ();
 		}
 		private void DeactivateListWorkAround()
 		{
