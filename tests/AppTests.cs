@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Example;
@@ -327,12 +328,22 @@ namespace Tests
             string data = Server.DataFolder();
             var host = Loaded(new Host(data));
             Click(host, "Colleges");
+            Click(host, "home");
+            Click(host, "Main Quad", 3);
             Server.Stop();
             try
             {
-                host = Loaded(new Host(data));
-                Assert.Contains("List: Main Quad [16x8] | Library [16x8] | East Wing [16x8] | Grand Lobby [16x8]", host.Screen());
-                Assert.Contains(Colleges, Click(host, "Colleges"));
+                // The offline run is a new process, as after a restart, with typed commands.
+                var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+                foreach (var a in new[] { Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "Example.dll"), "--data", data })
+                    info.ArgumentList.Add(a);
+                var app = Process.Start(info);
+                app.StandardInput.Write("look Colleges\nwait 1.2\naway\nwait 2\nlook home\nwait 1.2\naway\nwait 2\nlook Main Quad\nwait 1.2\naway\nwait 3\nquit\n");
+                string screens = app.StandardOutput.ReadToEnd();
+                app.WaitForExit();
+                Assert.Contains("List: Main Quad [16x8] | Library [16x8] | East Wing [16x8] | Grand Lobby [16x8]", screens);
+                Assert.Contains(Colleges, screens);
+                Assert.Contains("Stop: Quad Entrance\nMedia: MediaPanoramaSpherical 16x8", screens);
             }
             finally { Server.Start(); }
         }

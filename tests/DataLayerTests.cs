@@ -239,10 +239,10 @@ namespace Tests
             var ids = new List<int>();
             foreach (var id in new[] { 80175, 2001, 3001 })
                 downloader.DownloadJson(api + id + "/", t => ids.Add(JSON.Parse(t)["loc_id"].AsInt), id == 2001);
-            Until(() => ids.Count == 3 && File.Exists(json + (api + "3001/").GetHashCode()));
+            Until(() => ids.Count == 3 && File.Exists(json + DownloaderService.CacheName(api + "3001/")));
             Assert.Equal(new[] { 2001, 3001, 80175 }, ids.OrderBy(i => i));
-            Assert.True(File.Exists(json + (api + "80175/").GetHashCode()));
-            Assert.False(File.Exists(json + (api + "2001/").GetHashCode()));
+            Assert.True(File.Exists(json + DownloaderService.CacheName(api + "80175/")));
+            Assert.False(File.Exists(json + DownloaderService.CacheName(api + "2001/")));
         }
 
         [Fact]
@@ -259,7 +259,7 @@ namespace Tests
             Until(() => raw.Count == 3 && texture != null);
             Assert.Equal(new[] { true, false, true }, raw.Select(b => b != null && b[0] == 0xFF && b[1] == 0xD8));
             Assert.Equal((16, 8), (texture.width, texture.height));
-            Assert.True(File.Exists(data + "/Images/" + image.GetHashCode()));
+            Assert.True(File.Exists(data + "/Images/" + DownloaderService.CacheName(image)));
 
             downloader.DownloadVideo("http://cdn.example/media/80175/v2001.mp4");
             Until(() => File.Exists(data + "/Videos/v2001.mp4") && new FileInfo(data + "/Videos/v2001.mp4").Length > 0);

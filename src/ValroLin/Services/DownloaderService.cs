@@ -122,8 +122,9 @@ namespace ValroLin.Services
 
         public void DownloadJson(string url, Action<string> handler, bool forceNoCache = false)
         {
-            // The cache file is named by the URL's hash code, so equal URLs map to the same file.
-            string uri = this.jsonDirectory + url.GetHashCode().ToString();
+            // The cache file is named by a hash of the URL that is the same in every run, so equal URLs
+            // map to the same file, in this run and the next.
+            string uri = this.jsonDirectory + CacheName(url);
 
             // With forceNoCache no cache path is passed, so this request gets no offline fallback
             // and is not written to the cache.
@@ -141,7 +142,7 @@ namespace ValroLin.Services
 
                     if (!forceNoCache)
                     {
-                        this.CacheItem(this.jsonDirectory, url.GetHashCode().ToString(), www.bytes);
+                        this.CacheItem(this.jsonDirectory, CacheName(url), www.bytes);
                     }
 
                 }
@@ -154,7 +155,7 @@ namespace ValroLin.Services
 
         public void DownloadRawImage(string url, Action<byte[]> handler)
         {
-            string uri = this.imagesDirectory + url.GetHashCode().ToString();
+            string uri = this.imagesDirectory + CacheName(url);
 
             // Raw images and textures share one directory and one naming rule, so either call can
             // serve the other's cached file.
@@ -166,7 +167,7 @@ namespace ValroLin.Services
                     {
                         handler(www.bytes);
                     }
-                    this.CacheItem(this.imagesDirectory, url.GetHashCode().ToString(), www.bytes);
+                    this.CacheItem(this.imagesDirectory, CacheName(url), www.bytes);
                 }
                 else
                 {
@@ -182,7 +183,7 @@ namespace ValroLin.Services
 
         public void DownloadTexture(string url, Action<Texture2D> handler)
         {
-            string uri = this.imagesDirectory + url.GetHashCode().ToString();
+            string uri = this.imagesDirectory + CacheName(url);
 
             this.downloadQueue.Enqueue(new DownloadableObject(url, uri, (www) =>
             {
@@ -193,7 +194,7 @@ namespace ValroLin.Services
                     {
                         handler(texture);
                     }
-                    this.CacheItem(this.imagesDirectory, url.GetHashCode().ToString(), www.bytes);
+                    this.CacheItem(this.imagesDirectory, CacheName(url), www.bytes);
                 }
                 else
                 {
@@ -331,6 +332,14 @@ namespace ValroLin.Services
         {
             public string Url { get; set; }
             public byte[] Data { get; set; }
+        }
+
+        /// <summary>
+        /// A cache file's name: the URL's SHA-256 in hex, the same in every run.
+        /// </summary>
+        public static string CacheName(string url)
+        {
+            return Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(url)));
         }
 
 		private void CacheItem(string cacheDirectory, string itemName, byte[] data)
