@@ -285,6 +285,9 @@ namespace Tests
             var laid = crumbs.GetComponentsInChildren<Breadcrumb>();
             Assert.Equal(new[] { "Home", " > Campus", " > Library" }, laid.Select(Label));
             Assert.True(laid[0].transform.position.x < laid[1].transform.position.x && laid[1].transform.position.x < laid[2].transform.position.x);
+            screen.SetBreadcrumbs(new[] { "Hall", "Home" });
+            Run(0.2f);
+            Assert.Equal(new[] { "Home", " > Hall" }, crumbs.GetComponentsInChildren<Breadcrumb>().Select(Label));
             screen.SetBreadcrumbs(new[] { "Home" });
             Run(0.2f);
             Assert.Equal(new[] { "Home" }, crumbs.GetComponentsInChildren<Breadcrumb>().Select(Label));

@@ -27,12 +27,12 @@ namespace ValroLin.UI
 		}
 
 		/// <summary>
-		/// Breadcrumbs already on screen are kept; only the surplus is deleted, newest first, so
-		/// currentX stays in step with the trail.
+		/// Breadcrumbs already on screen are deleted, newest first, so currentX stays in step with
+		/// the trail, and the new trail is laid out in their place.
 		/// </summary>
 		public void SetBreadcrumbs( string[] titles )
 		{
-			while( titles.Length < breadcrumbs.Count ) DeleteBreadcrumb( breadcrumbs.Count - 1 );
+			while( breadcrumbs.Count > 0 ) DeleteBreadcrumb( breadcrumbs.Count - 1 );
 
 			// Reverses the caller's array in place, so the caller sees the new order afterwards.
 			Array.Reverse( titles );
@@ -45,7 +45,7 @@ namespace ValroLin.UI
 		{
 			float offset = 0.5f / titles.Length;
 
-			// Starts at the current count, so only titles beyond the kept breadcrumbs are added.
+			// Starts at the current count, which SetBreadcrumbs has emptied, so every title is added.
 			for( int i = breadcrumbs.Count; i < titles.Length; i ++ )
 			{
 				float canvasWidth = Screen.canvas.GetComponent< RectTransform >().sizeDelta.x;
