@@ -329,6 +329,27 @@ namespace Tests
         }
 
         [Fact]
+        public void MediaVideoSpherical_StopsListeningToThePlayerWhenHidden()
+        {
+            Begin();
+            Services();
+            AndroidMediaPlayer.Register();
+            var player = Obj("VideoPlayer", r).AddComponent<ValroLin.Services.Video.VideoPlayer>();
+            var control = player.gameObject.AddComponent<ValroLin.Services.Video.VideoControl>();
+            (control.Title, control.stopTitle) = (Txt("Title", player.transform, ""), Txt("Stop", player.transform, ""));
+            Set(control, "bufferingMessage", control.Title.gameObject);
+            var media = Obj("Video", r, typeof(UITransformAnimator)).AddComponent<MediaVideoSpherical>();
+            Renderer(Obj("Screen", media.transform, typeof(MeshRenderer)));
+            media.MonoScopicMat = Material();
+            root.SetActive(true);
+            media.Show(new ValroLin.MVC.Controller.MediaViewModel(new List<string> { "file:///clip.mp4" }, "", "Clip"), Quaternion.identity, m => { });
+            media.Hide();
+            Run(2.1f);
+            Assert.True(media == null);
+            Assert.Null(player.GetType().GetField("OnStateChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player));
+        }
+
+        [Fact]
         public void CategoryMover_TogglesMenuOnClickAndClosesWhenHeadLevels()
         {
             Begin();

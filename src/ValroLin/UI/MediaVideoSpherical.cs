@@ -90,7 +90,8 @@ namespace ValroLin.UI
       videoRenderer = GetComponentInChildren<MeshRenderer>();
       SetupRenderer();
       SetMaterialAlpha(0f);
-      // Subscribes each Show; Ready is handled only for the first call to the completion handler.
+      // Subscribes each Show until Hide; Ready is handled only for the first call to the completion
+      // handler.
       mVideoPLayer.OnStateChanged += VideoPLayer_OnStateChanged;
       mVideoPLayer.InitVideo(mMediaViewModel.URL [0], this, mVideoControl, true, mMediaViewModel.Text);
       myUITransformAnimator.AddScaleStartAnimation(
@@ -141,7 +142,8 @@ namespace ValroLin.UI
     }
 
     protected void UnloadTexture() {
-
+      // The hidden view stops listening, so the shared player neither keeps nor calls it.
+      MonoSingletone<VideoPlayer>.Instance.OnStateChanged -= VideoPLayer_OnStateChanged;
 
       // Stops playback only if the player still plays this view's URL, so a newer video started
       // elsewhere keeps running.
