@@ -219,6 +219,12 @@ public class CameraFader : MonoBehaviour
 
     }
 
+    void Out_Exit()
+    {
+        // Leaving Out during the pause cancels its pending fade in.
+        StopAllCoroutines();
+    }
+
     IEnumerator FadeInAfterDelay(float delay)
     {
         yield return new WaitForSeconds(delay);

@@ -45,8 +45,9 @@ namespace ValroLin
 			yield return new WaitForSeconds(t);
 			if(currentLogo != null)
 			{
-				// A second Show replaces an earlier logo instead of stacking them.
-				Hide();
+				// A second Show replaces an earlier logo instead of stacking them, and leaves other
+				// pending spawns running.
+				Destroy(currentLogo);
 			}
 
 			currentLogo = Instantiate(logoPrefab);

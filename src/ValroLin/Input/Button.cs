@@ -154,9 +154,9 @@ namespace ValroLin.Input
 		{
 			while (CurrentGazeTime > 0.0f)
 			{
-				// Drains CurrentGazeTime and shows it. At speed 3 and 60 fps, each frame removes
-				// about 0.05, so a full 1.0 empties in about a third of a second.
-				float newGazeTime = CurrentGazeTime -= gazeDepleteSpeed * Time.deltaTime;
+				// Drains CurrentGazeTime down to 0 and shows it. At speed 3 and 60 fps, each frame
+				// removes about 0.05, so a full 1.0 empties in about a third of a second.
+				float newGazeTime = CurrentGazeTime = Mathf.Max(0f, CurrentGazeTime - gazeDepleteSpeed * Time.deltaTime);
 				SetGazeTime(newGazeTime);
 				yield return null;
 			}

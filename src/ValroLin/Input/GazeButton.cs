@@ -157,16 +157,15 @@ namespace ValroLin.Input
         }
 
         /// <summary>
-        /// Lowers CurrentGazeTime each frame until it reaches zero. The last value passed on can
-        /// dip below zero, e.g. 0.01 - 3 * 0.016 = -0.038. CurrentGazeTime itself is set to 0 one
-        /// frame later.
+        /// Lowers CurrentGazeTime each frame until it reaches zero. The last value passed on stops
+        /// at zero, e.g. 0.01 - 3 * 0.016 gives 0, not -0.038.
         /// </summary>
         protected IEnumerator Deplete()
         {
 
             while (CurrentGazeTime > 0)
             {
-                float currentDeplete; CurrentGazeTime = currentDeplete = CurrentGazeTime - gazeDepleteSpeed * Time.deltaTime;
+                float currentDeplete; CurrentGazeTime = currentDeplete = Mathf.Max(0f, CurrentGazeTime - gazeDepleteSpeed * Time.deltaTime);
                 SetGazeTime(currentDeplete);
                 yield return null;
             }

@@ -68,6 +68,7 @@ namespace ValroLin.UI {
       if (audioSource.isPlaying) { audioSource.Stop(); }
       playedClip = false;
       audioClip = null;
+      if (www != null) { www.Dispose(); }
       www = null;
       currentGuidVM = null;
     }
@@ -79,8 +80,10 @@ namespace ValroLin.UI {
     protected IEnumerator LoadURL(string url) {
       www = new WWW(url);
       yield return www;
-      // The clip is decoded as MPEG whatever the URL's extension.
-      audioClip = www.GetAudioClip(false, true, AudioType.MPEG);
+      // A failed download leaves no clip, so nothing is played.
+      if (!string.IsNullOrEmpty(www.error)) { Debug.logger.Log(www.error); yield break; }
+      // The clip is decoded as Ogg Vorbis for an .ogg URL and as MPEG otherwise.
+      audioClip = www.GetAudioClip(false, true, url.ToLower().EndsWith(".ogg") ? AudioType.OGGVORBIS : AudioType.MPEG);
     }
 
     protected void AnalyzeAudio() {

@@ -116,7 +116,7 @@ namespace ValroLin.UI {
     IEnumerator FadeImageInOut(float from, float destination, float duration) {
       if (duration > 0) {
         float t = 0f;
-        // Steps emission from 0 to 1 over 0.5 s, one value per frame.
+        // Steps emission from 0 to 1 over 0.5 s, one value per frame, then sets 1.
         while (t <= duration) {
           if (t > duration) {
             t = duration;
@@ -126,6 +126,7 @@ namespace ValroLin.UI {
           yield return null;
           t += Time.deltaTime;
         }
+        panoramaRenderer.material.SetFloat("_EmissionIntensity", destination);
       }
     }
 

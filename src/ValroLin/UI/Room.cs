@@ -90,9 +90,8 @@ namespace ValroLin.UI
             if(isFlashing)
             {
                 // The ping-pong runs at double speed, so each white-to-flash-to-white cycle lasts
-                // one second. Time.time is added to the start time rather than subtracted, so the
-                // phase is not zero when flashing begins.
-                float pingPongValue = Mathf.PingPong((Time.time + flashingStartTime) * 2, 1);
+                // one second, counted from the start time, so flashing begins at white.
+                float pingPongValue = Mathf.PingPong((Time.time - flashingStartTime) * 2, 1);
 
                 SetRoomColor(Color.Lerp(Color.white, roomFlashingColor, pingPongValue));
             }

@@ -67,7 +67,7 @@ namespace ValroLin.UI
             if (isFlashing)
             {
                 // One-second flash cycle, phased by the start time as in Room.
-                float pingPongValue = Mathf.PingPong((Time.time + flashingStartTime) * 2, 1);
+                float pingPongValue = Mathf.PingPong((Time.time - flashingStartTime) * 2, 1);
 
                 SetRoomColor(Color.Lerp(Color.white, theaterFlashingColor, pingPongValue));
             }
