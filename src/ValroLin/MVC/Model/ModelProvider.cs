@@ -66,13 +66,12 @@ namespace ValroLin.MVC.Model
 
                 if (cat.Count > 0)
                 {
-                    // Add throws on a duplicate key, so this assumes AllInstitutions is empty when
-                    // deserialization starts.
-                    AllInstitutions.Add((Categories)Enum.Parse(typeof(Categories), c), cat);
+                    // A second reply (two calls before the first reply) replaces the first.
+                    AllInstitutions[(Categories)Enum.Parse(typeof(Categories), c)] = cat;
                     // mostpopular has no display name entry; it only feeds GetFeatured and
                     // IsFeatured.
                     if (c != Categories.mostpopular.ToString())
-                        CategoryNames.Add(c, cat[0].type_name);
+                        CategoryNames[c] = cat[0].type_name;
                 }
                 else
                 {
@@ -87,7 +86,7 @@ namespace ValroLin.MVC.Model
         public void RetrieveCategories(Action<Dictionary<string, string>, bool> handler)
         {
             // Only an empty cache triggers a download; two calls before the first reply both
-            // download and the second Add throws.
+            // download and the second reply replaces the first.
             if (AllInstitutions == null || AllInstitutions.Count == 0)
             {
                 DownloaderService.Instance.DownloadJson(url.For("institution"), (string json) =>
@@ -96,8 +95,8 @@ namespace ValroLin.MVC.Model
                     // even when it is not a valid institution list.
                     if (json.Contains(this.FORCE_UPDATE_JSON_TEXT))
                     {
-                        // Unlike the normal path, this calls handler without a null check.
-                        handler(null, true);
+                        if (handler != null)
+                            handler(null, true);
                         return;
                     }
 
@@ -178,7 +177,8 @@ namespace ValroLin.MVC.Model
                     {
                         if (json.Contains(this.FORCE_UPDATE_JSON_TEXT))
                         {
-                            handler(null, true);
+                            if (handler != null)
+                                handler(null, true);
                             return;
                         }
 
@@ -187,9 +187,9 @@ namespace ValroLin.MVC.Model
                             TypeNameHandling = TypeNameHandling.None
                         };
                         var models = JsonConvert.DeserializeObject<List<InstitutionModel>>(json, JsonSettings);
-                        // Only the first institution in the reply is kept; Add throws if a
-                        // concurrent request already stored this id.
-                        SpecificInstitutions.Add(institutionID, models[0]);
+                        // Only the first institution in the reply is kept; a concurrent request's
+                        // reply for this id replaces it.
+                        SpecificInstitutions[institutionID] = models[0];
                         if (handler != null)
                             handler(SpecificInstitutions[institutionID], false);
                     }, false);
@@ -205,7 +205,8 @@ namespace ValroLin.MVC.Model
                     {
                         if (json.Contains(this.FORCE_UPDATE_JSON_TEXT))
                         {
-                            handler(null, true);
+                            if (handler != null)
+                                handler(null, true);
                             return;
                         }
 
@@ -227,13 +228,13 @@ namespace ValroLin.MVC.Model
 
                         foreach (var pano in newPano.Values)
                         {
-                            // Only the first path entry is rewritten, and only for panoramas that
+                            // Every path entry (cube face) is rewritten, only for panoramas that
                             // have a thumbnail.
-                            string url = pano.path[0];
 							if (!string.IsNullOrEmpty(pano.thumbnail))
 							{
-                                for (var i = 0; i < 6; i++)
+                                for (var i = 0; i < pano.path.Count; i++)
                                 {
+                                    string url = pano.path[i];
                                     // Replaces the last 8 characters with "4096.jpg", e.g.
                                     // ".../pano_1024.jpg" becomes ".../pano_4096.jpg"; a path
                                     // shorter than 8 characters throws.
@@ -242,7 +243,7 @@ namespace ValroLin.MVC.Model
                                     last = "4096" + ".jpg";
                                     var newUrl = root + last;
 
-                                    pano.path[0] = newUrl;
+                                    pano.path[i] = newUrl;
                                 }
 							}
                         }
@@ -256,8 +257,8 @@ namespace ValroLin.MVC.Model
                         loadedPhotosData = loadedPhotosData.Concat(newPhoto).GroupBy(d => d.Key).ToDictionary(d => d.Key, d => d.First().Value);
 
                         // Keyed by the loc_id in the reply, not the requested id; if they differ,
-                        // the cache check never hits and later downloads throw on Add.
-                        LoadedLocations.Add(model.loc_id, model);
+                        // the cache check never hits. A second reply for the same id replaces the first.
+                        LoadedLocations[model.loc_id] = model;
 
                         if (handler != null)
                             handler(model, false);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace ValroLin.MVC.Model
 {
     /// <summary>
-    /// A panorama; ModelProvider rewrites path[0] to a 4096 image when a thumbnail is present.
+    /// A panorama; ModelProvider rewrites each path entry to a 4096 image when a thumbnail is present.
     /// </summary>
     public class PanoModel : Model
     {
