@@ -91,6 +91,17 @@ namespace Tests
         }
 
         [Fact]
+        public void LocationTappedTwiceWhileLoadingOpens()
+        {
+            var host = App();
+            host.Do("look Main Quad");
+            for (int i = 0; i < 2; i++) { UnityEngine.Input.PressMouse(new Vector3(500, 500, 0), new Vector3(500, 500, 0)); EngineHost.Step(0.01f); }
+            host.Run(3);
+            Assert.Empty(EngineHost.Exceptions);
+            Assert.Contains("Stop: Quad Entrance", host.Screen());
+        }
+
+        [Fact]
         public void PagesTurnByButtonsAndSwipes()
         {
             var host = App();
@@ -156,6 +167,10 @@ namespace Tests
             var hidden = Click(host, "hideMenu");
             Assert.DoesNotContain("List:", hidden);
             Assert.True(host.Scene.App.Resolve<VideoPlayer>().IsPlaying());
+
+            Click(host, "home");
+            Click(host, "Main Quad", 3);
+            Assert.Contains("Stop: Clock Tower", Click(host, "NextStop", 3));
         }
 
         [Fact]
@@ -290,6 +305,8 @@ namespace Tests
             Assert.DoesNotContain("Categories:", screen);
             Assert.Contains("Media: MediaPanoramaSpherical 16x8", screen);
             Assert.Contains("Video guide: http://cdn.example/media/80175/guides/clock_tower.mp4", screen);
+            Click(host, "back");
+            Assert.Contains("Stop: Reading Room", Click(host, "Library", 3));
             Assert.Contains("Categories: Colleges | Travel | Hotels", Click(host, "home"));
             Assert.Contains("List: East Wing [16x8] | West Wing [16x8]", Click(host, "Travel"));
 
@@ -298,6 +315,9 @@ namespace Tests
             screen = host.Screen();
             Assert.Contains(MainQuad, screen);
             Assert.DoesNotContain("Media:", screen);
+
+            new Host(Server.DataFolder(), "vrtours://open?loc_id=2301").Run(3);
+            Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]

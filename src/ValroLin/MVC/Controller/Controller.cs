@@ -61,6 +61,7 @@ namespace ValroLin.MVC.Controller
         protected void Back()
         {          
             view.HideMedia();
+            current[NodeType.Panorama_Node] = current[NodeType.Photo_Node] = null;
 
             if (snapShots.Count > 0)
             {
@@ -92,9 +93,9 @@ namespace ValroLin.MVC.Controller
         }
 
         /// <summary>
-        /// Routes a selected node by its encoded type. Photos and panoramas already current are
-        /// ignored; institutions, locations and videos always re-run so their lists or playback
-        /// reload. The registerBack flag is not read here.
+        /// Routes a selected node by its encoded type. Photos and panoramas already current (on
+        /// view; Back and Home clear them) are ignored; institutions, locations and videos always
+        /// re-run so their lists or playback reload. The registerBack flag is not read here.
         /// </summary>
         private void NodeSelected(ContentViewModel contentViewModel, bool registerBack = false)
         {
@@ -138,7 +139,8 @@ namespace ValroLin.MVC.Controller
 
         /// <summary>
         /// While deep-link data is pending, Home only replays the next queued node instead of
-        /// building the home screen; the flag is cleared only when no data remains.
+        /// building the home screen; the flags are cleared here when no data remains (ShowList
+        /// also ends deep linking once the queue is empty).
         /// </summary>
         private void Home()
         {
@@ -157,6 +159,7 @@ namespace ValroLin.MVC.Controller
             isDeepLinking = false;
             
             view.HideMedia();
+            current[NodeType.Panorama_Node] = current[NodeType.Photo_Node] = null;
 
             snapShots.Clear();
             lastSnapShot = null;
@@ -309,8 +312,8 @@ namespace ValroLin.MVC.Controller
                     content.AddRange(videos);
                 }
 
-                // A location with one item opens it directly; with no panoramas or videos,
-                // content[0] would throw.
+                // A location with one item opens it directly; one with no panoramas or videos
+                // (only photos or no media) opens nothing.
                 if (content.Count > 1)
                 {
                     if (!isDeepLinking)
@@ -367,7 +370,7 @@ namespace ValroLin.MVC.Controller
                         }
                     }
                 }
-                else
+                else if (content.Count == 1)
                 {
                     NodeSelected(content[0]);
                 }
@@ -491,8 +494,8 @@ namespace ValroLin.MVC.Controller
 
         /// <summary>
         /// Converts pending deep-link parameters into queued nodes in the order institution,
-        /// location, media. Data is cached after the first read, so later calls queue the same
-        /// nodes again while ShouldDeepLink stays set.
+        /// location, media. GetData marks the link used, so ShouldDeepLink turns false and later
+        /// calls queue nothing.
         /// </summary>
         public bool CheckDeepLinking()
         {
@@ -610,10 +613,14 @@ namespace ValroLin.MVC.Controller
             }
 
             // Each list shown advances the deep-link queue one step, chaining institution to
-            // location to media.
+            // location to media; a list shown with the queue empty ends deep linking.
             if (deepLinkAI != null && deepLinkAI.HasViewModelsToLoad())
             {
                 deepLinkAI.LoadNextNotification();
+            }
+            else
+            {
+                isDeepLinking = false;
             }
 
             view.UpdateNavigation(true, true, true);
