@@ -47,7 +47,7 @@ namespace ValroLin.Internals {
       if (list == null) list = new List<Object>();
       foreach (var n in connections) {
         if (lambda(n)) list.Add(n);
-        if (n is Node && Recursive) (n as Node).Where(lambda, list);
+        if (n is Node && Recursive) (n as Node).Where(lambda, list, Recursive);
       }
       return list;
     }

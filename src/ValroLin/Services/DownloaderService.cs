@@ -101,16 +101,16 @@ namespace ValroLin.Services
         void CastDataToString(System.Object info)
         {
             ThreadTextInfo textInfo = (info as ThreadTextInfo);
-            textInfo.text = System.Text.Encoding.ASCII.GetString(textInfo.data);
+            textInfo.text = System.Text.Encoding.UTF8.GetString(textInfo.data);
         }
 
         /// <summary>
         /// The text is decoded on a pool thread, so this polls once per frame and calls the handler
-        /// on the main thread. It fires only after the text is non-empty.
+        /// on the main thread. It fires once the text is decoded, empty or not.
         /// </summary>
         IEnumerator CheckTextAndSend(ThreadTextInfo info)
         {
-            while (string.IsNullOrEmpty(info.text))
+            while (info.text == null)
             {
                 yield return null;
             }
@@ -328,6 +328,8 @@ namespace ValroLin.Services
             }
         }
 
+        readonly object writeLock = new object();
+
         class ThreadInfo
         {
             public string Url { get; set; }
@@ -357,14 +359,14 @@ namespace ValroLin.Services
             info.Data = data;
 
             // The write runs on a pool thread. WriteAllBytes replaces any file already at that
-            // path.
+            // path; writes are taken one at a time, so two for the same file never overlap.
             ThreadPool.QueueUserWorkItem(this.WriteToFileThread, info);
 		}
 
         void WriteToFileThread(System.Object o)
         {
 			ThreadInfo info = o as ThreadInfo;
-			File.WriteAllBytes(info.Url, info.Data);
+			lock (writeLock) File.WriteAllBytes(info.Url, info.Data);
         }
 
         private bool IsCached(string url)

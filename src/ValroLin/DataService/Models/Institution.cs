@@ -147,9 +147,11 @@ namespace ValroLin.DataService.Models
         /// </value>
         public bool IsEmpty {
             // Keeps the integer field and the JSON copy in step so the saved JSON round-trips
-            // through the JSON constructor. Requires json to be non-null.
+            // through the JSON constructor. An institution built without JSON keeps the field only.
             set {
                 isEmpty = value ? 1 : 0;
+                if (json == null)
+                    return;
                 var data = new JSONData(isEmpty);
                 if(json["isEmpty"] == null)
                     json.Add("isEmpty", data);

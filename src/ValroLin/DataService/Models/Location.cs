@@ -22,7 +22,7 @@ namespace ValroLin.DataService.Models
         /// </summary>
         protected int institutionId;
         /// <summary>
-        /// Never assigned in the code shown, so UniqueID stays null.
+        /// Set from the full JSON form; stays null for the short form.
         /// </summary>
         protected string uniqueId;
         protected string name;
@@ -110,6 +110,7 @@ namespace ValroLin.DataService.Models
         public void FullLocationFromJSON(JSONNode json) {
 
             this.json = json;
+            this.uniqueId = json["unique_id"];
 
             //use an empty URL if none was given
             var url = json["profileImg"].Value;
@@ -150,8 +151,8 @@ namespace ValroLin.DataService.Models
                     CubicPanorama cp = new CubicPanorama(pano);
                     cp.BelongsTo(stopObj);
 
-                    //the panorama ID is assumed to be 13 times the stop's main media ID.
-                    if(stopObj.MainMediaType == typeof(Panorama) && stopObj.MainMediaID * 13 == cp.ID){
+                    //the stop's main media ID is the main panorama's ID ("panorama" parses as CubicPanorama).
+                    if(stopObj.MainMediaType == typeof(CubicPanorama) && stopObj.MainMediaID == cp.ID){
                         //replace the main media id with the image.
                         stopObj.URL = cp.URL;
                         stopObj.mainMedia = cp;

@@ -162,8 +162,8 @@ namespace ValroLin.DataService.Models
             // A missing or non-array "path" yields no images rather than failing.
             if (items != null) {
                 foreach (JSONNode item in items) {
-                    // Each item is stored as its JSON text, so string items keep their quotes.
-                    images.Add(new Image(imageId++, item.ToString()));
+                    // Each item is stored as its string value, without JSON quotes.
+                    images.Add(new Image(imageId++, item.Value));
                 }
             }
         }

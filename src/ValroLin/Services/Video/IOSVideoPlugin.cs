@@ -126,9 +126,9 @@ namespace ValroLin.Services.Video
         public override void Call_Update()
         {
 
-            // Texture is pulled only while READY, before the status poll, so a frame from the
-            // previous state is still drawn once.
-            if (m_CurrentState == MEDIAPLAYER_STATE.READY)
+            // Texture is pulled, before the status poll, in every state but idle, buffering and a
+            // finished video: a valid frame is what makes the state READY after a load or replay.
+            if (m_CurrentState != MEDIAPLAYER_STATE.IDEL && m_CurrentState != MEDIAPLAYER_STATE.BUFFERING && !VideoPlayerPluginFinish(m_iID))
             {
                 Call_UpdateVideoTexture();
             }
@@ -246,21 +246,23 @@ namespace ValroLin.Services.Video
 
             _videoTexture = null;
 
-            // Unsupported sources are skipped silently, yet the method still returns true.
-            if (VideoPlayerPluginCanOutputToTexture(strFileName))
+            // Unsupported sources are not loaded, and the method returns false.
+            bool canOutput = VideoPlayerPluginCanOutputToTexture(strFileName);
+            if (canOutput)
             {
                 VideoPlayerPluginLoadVideo(m_iID, strFileName);
+                SetState(MEDIAPLAYER_STATE.PREPARING);
             }
 
-            return true;
+            return canOutput;
         }
 
         protected override void Call_UpdateVideoTexture()
         {
+            m_VideoTexture = videoTexture;
+
             if (m_CurrentState == MEDIAPLAYER_STATE.READY)
             {
-                m_VideoTexture = videoTexture;
-
                 if (UpdateTextureHandler != null)
                     UpdateTextureHandler(m_VideoTexture);
             }

@@ -46,12 +46,12 @@ namespace ValroLin.Services.Video
 			float minutes = duration / 1000 / 60;
 			float seconds = (duration / 1000) % 60;
 
-			if(durationText != null) durationText.text = string.Format("{00:00}:{1:00}", Mathf.Floor(minutes), seconds);
+			if(durationText != null) durationText.text = string.Format("{00:00}:{1:00}", Mathf.Floor(minutes), Mathf.Floor(seconds));
 
 			minutes = currentTime / 1000 / 60;
 			seconds = (currentTime/ 1000) % 60;
 
-			if(currentTimeText != null) currentTimeText.text = string.Format("{00:00}:{1:00}", Mathf.Floor(minutes), seconds);
+			if(currentTimeText != null) currentTimeText.text = string.Format("{00:00}:{1:00}", Mathf.Floor(minutes), Mathf.Floor(seconds));
 		}
 
 		private void PlayButtonSelected(GazeButton button)

@@ -194,11 +194,12 @@ namespace ValroLin.Services.Video
 		{
 			if(vState != state)
 			{
+				bool wasBuffering = vState == VideoState.Buffering;
 				vState = state;
 				Debug.logger.Log(vState.ToString());
-				// OnVideoReady runs on each entry into Ready, including after buffering ends, so
-				// autoplay can fire again.
-				if(vState == VideoState.Ready)
+				// OnVideoReady runs on each entry into Ready except the end of buffering, so
+				// autoplay fires once per load, not again after a stall.
+				if(vState == VideoState.Ready && !wasBuffering)
 				{
 					OnVideoReady();
 				}
@@ -231,12 +232,14 @@ namespace ValroLin.Services.Video
 
 		void OnApplicationPause (bool bPause)
 		{
+			// Only a video that was playing when the app went to the background plays on return.
 			if(bPause)
 			{
+				isPaused = !IsPlaying();
 				Pause();
 				Pause();
 			}
-			else
+			else if(!isPaused)
 			{
 				Resume();
 				Resume();
@@ -246,7 +249,7 @@ namespace ValroLin.Services.Video
 
 		public void PurgeCache(long maxMB_Size)
 		{
-			string path = "";
+			string path = BuildPath("/Videos/");
 			if (Directory.Exists (path)) {
 				DirectoryInfo d = new DirectoryInfo (path);
 
@@ -264,8 +267,8 @@ namespace ValroLin.Services.Video
 
 				//sort by date created and deletes until under the given MB size
 				while (current_byte_size > max_byte_size) {
-					// Newest files are removed first until the total fits.
-					var file = d.GetFiles ().OrderByDescending (fi => fi.CreationTime).First ();
+					// Oldest files are removed first until the total fits.
+					var file = d.GetFiles ().OrderBy (fi => fi.CreationTime).First ();
 					current_byte_size -= file.Length;
 					Debug.logger.Log("PURGING!!: " + current_byte_size + " From: " + max_byte_size);
 					file.Delete ();

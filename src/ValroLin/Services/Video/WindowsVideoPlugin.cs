@@ -65,6 +65,9 @@ namespace ValroLin.Services.Video
         /// </summary>
         private void CreateTextureAndPassToPlugin()
         {
+            // The texture of a previous load is released before the next one replaces it.
+            if (m_VideoTexture != null)
+                GameObject.Destroy(m_VideoTexture);
             m_VideoTexture = new Texture2D(VideoWidth, VideoHeight, TextureFormat.ARGB32, false);
             m_VideoTexture.filterMode = FilterMode.Bilinear;
             m_VideoTexture.wrapMode = TextureWrapMode.Clamp;
