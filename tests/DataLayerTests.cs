@@ -10,6 +10,7 @@ using ValroLin.DataService.Models;
 using ValroLin.DataService.Providers;
 using ValroLin.Internals;
 using ValroLin.Services;
+using ValroLin.Services.Video;
 using Xunit;
 using App = ValroLin.Application;
 using Location = ValroLin.DataService.Models.Location;
@@ -122,6 +123,7 @@ namespace Tests
             Assert.Equal(10, quad.InstitutionID);
             Assert.Contains(80175, alder.LocationIDs);
             Assert.False(alder.IsEmpty);
+            Assert.False(new Institution(15, "elm", "Elm College", "college", null, false).IsEmpty);
             var stops = Await<List<Stop>>(quad.Stops);
             Assert.Equal(new[] { "Quad Entrance", "Clock Tower", "Chapel", "Fountain", "Sculpture Garden" }, stops.Select(s => s.Title));
             Assert.Equal(new[] { 1002 }, stops[1].CubicPanoramaIDs);
@@ -129,6 +131,7 @@ namespace Tests
             Assert.Equal("http://cdn.example/media/80175/p1002_thumb.jpg", stops[1].URL);
             Assert.Equal("http://cdn.example/media/80175/v2003_thumb.jpg", stops[3].URL);
             Assert.Equal(2003, ((Video)stops[3].mainMedia).ID);
+            Assert.Equal(1002, ((CubicPanorama)stops[1].mainMedia).ID);
             Assert.Equal(new[] { 3001 }, stops[4].PhotoIDs);
 
             var pano = Await<CubicPanorama>(c => app.Resolve<CubicPanorama>().Find(1001, c));
@@ -139,7 +142,7 @@ namespace Tests
             var video = Await<Video>(c => app.Resolve<Video>().Find(2003, c));
             Assert.Equal(("http://cdn.example/media/80175/v2003.mp4", "top-bottom", 504), (video.SizeURLs[0], video.StereoProjection, video.StopID));
             var photo = Await<Photo>(c => app.Resolve<Photo>().Find(3001, c));
-            Assert.Equal((505, 1), (photo.StopID, photo.Images.Count));
+            Assert.Equal((505, "http://cdn.example/media/80175/ph3001_2048.jpg"), (photo.StopID, Assert.Single(photo.Images).URL));
             Assert.Empty(EngineHost.Exceptions);
         }
 
@@ -175,6 +178,9 @@ namespace Tests
             var node = Await<Node>(c => tests.GetLocationNode("80175", c));
             Assert.Equal((Model.Location, "80175", "Main Quad"), (node.model, node.id.value, node.name));
             Assert.Equal(5, node.All(Model.Stop).Count());
+            var root = new Node(Model.None);
+            root.Connect(node);
+            Assert.Equal(4, root.All(Model.Panorama).Distinct().Count());
             Assert.Empty(EngineHost.Exceptions);
         }
 
@@ -263,8 +269,11 @@ namespace Tests
 
             downloader.DownloadVideo("http://cdn.example/media/80175/v2001.mp4");
             Until(() => File.Exists(data + "/Videos/v2001.mp4") && new FileInfo(data + "/Videos/v2001.mp4").Length > 0);
-            File.WriteAllText(data + "/note.txt", "local text");
-            Assert.Equal("local text", Await<string>(c => downloader.LoadLocalText("file://" + data + "/note.txt", c)));
+            MonoSingletone<VideoPlayer>.Instance.PurgeCache(0);
+            Assert.False(File.Exists(data + "/Videos/v2001.mp4"));
+            File.WriteAllText(data + "/note.txt", "local text, café");
+            Assert.Equal("local text, café", Await<string>(c => downloader.LoadLocalText("file://" + data + "/note.txt", c)));
+            Assert.Equal("local text, café", Await<string>(c => downloader.DownloadJson("file://" + data + "/note.txt", c)));
         }
     }
 }
