@@ -43,15 +43,16 @@ namespace ValroLin.Services.Video
 		void Update()
 		{
 			// duration and currentTime are in milliseconds, e.g. 125000 shows as 02:05.
-			float minutes = duration / 1000 / 60;
-			float seconds = (duration / 1000) % 60;
+			// Seconds are rounded before the split, so 59.7 s shows as 01:00, not 00:60.
+			float minutes = Mathf.Floor(duration / 1000 + 0.5f) / 60;
+			float seconds = Mathf.Floor(duration / 1000 + 0.5f) % 60;
 
-			if(durationText != null) durationText.text = string.Format("{00:00}:{1:00}", Mathf.Floor(minutes), Mathf.Floor(seconds));
+			if(durationText != null) durationText.text = string.Format("{00:00}:{1:00}", Mathf.Floor(minutes), seconds);
 
-			minutes = currentTime / 1000 / 60;
-			seconds = (currentTime/ 1000) % 60;
+			minutes = Mathf.Floor(currentTime / 1000 + 0.5f) / 60;
+			seconds = Mathf.Floor(currentTime / 1000 + 0.5f) % 60;
 
-			if(currentTimeText != null) currentTimeText.text = string.Format("{00:00}:{1:00}", Mathf.Floor(minutes), Mathf.Floor(seconds));
+			if(currentTimeText != null) currentTimeText.text = string.Format("{00:00}:{1:00}", Mathf.Floor(minutes), seconds);
 		}
 
 		private void PlayButtonSelected(GazeButton button)
