@@ -152,7 +152,9 @@ namespace Tests
             var app = Start();
             var local = app.Resolve<LocalProvider>();
             string file = UnityEngine.Application.persistentDataPath + "/JSON/location_80175";
-            var quad = new Location(Data("location.fullTour/80175.json"));
+            var json = Data("location.fullTour/80175.json");
+            json["name"] = "Café Quad";
+            var quad = new Location(json);
             local.Save(quad);
             Assert.Same(quad, Await<Location>(quad.Refresh));
             Assert.False(File.Exists(file));
@@ -162,7 +164,7 @@ namespace Tests
             local.Save(quad);
             var offline = Await<Location>(quad.Refresh);
             Assert.NotSame(quad, offline);
-            Assert.Equal(("Main Quad", quad.URL), (offline.Name, offline.URL));
+            Assert.Equal(("Café Quad", quad.URL), (offline.Name, offline.URL));
             Assert.Equal(16, offline.Texture.width);
             Assert.True(File.Exists(file));
         }

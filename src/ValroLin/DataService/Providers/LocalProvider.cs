@@ -132,8 +132,8 @@ namespace ValroLin.DataService.Providers {
 						File.Delete (url);
 
 					// Only institution and location items reach here. The text is stored as
-					// compressed ASCII bytes; characters outside ASCII become '?' when encoded.
-					File.WriteAllBytes (url, ArrayExtension.Compress (this, Encoding.ASCII.GetBytes (text)));
+					// compressed UTF-8 bytes, so names outside ASCII survive.
+					File.WriteAllBytes (url, ArrayExtension.Compress (this, Encoding.UTF8.GetBytes (text)));
 				}
 		}
 

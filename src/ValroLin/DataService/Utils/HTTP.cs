@@ -41,7 +41,7 @@ namespace ValroLin.DataService.Utils {
         /// </summary>
         protected static string Text(WWW www) {
             byte[] bytes = www.bytes;
-            return bytes.IsCompressed() ? Encoding.ASCII.GetString(bytes.Decompress()) : www.text;
+            return bytes.IsCompressed() ? Encoding.UTF8.GetString(bytes.Decompress()) : www.text;
         }
     }
 }
