@@ -83,11 +83,14 @@ namespace Tests
             var screen = Click(host, "Main Quad", 3);
             Assert.Contains("Stop: Quad Entrance", screen);
             Assert.Contains("Media: MediaPanoramaSpherical 16x8", screen);
+            Assert.DoesNotContain("hideMenu", screen);
             screen = Click(host, "showMenu");
             Assert.Contains("Title: MAIN QUAD", screen);
             Assert.Contains(MainQuad, screen);
             host.Do("swipe left");
             Assert.Contains("List: Chapel [16x8] | Fountain [16x8] | Sculpture Garden [16x8]", host.Screen());
+            Click(host, "Clock Tower", 3);
+            Assert.Contains(MainQuad, Click(host, "showMenu"));
         }
 
         [Fact]
@@ -110,6 +113,24 @@ namespace Tests
         }
 
         [Fact]
+        public void PageDotsKeepOneRowOf36WithArrowsAtTheEnds()
+        {
+            var host = App();
+            var pagination = Host.Find("Pagination").GetComponent<ValroLin.MVC.View.ContentPagination>();
+            pagination.SetPageCount(50);
+            foreach (int page in new[] { 2, 35, 36, 37, 38 })
+            {
+                pagination.SetCurrentIndex(page - 1);
+                host.Run(0.1f);
+            }
+            Assert.Contains("Pages: ○●" + new string('○', 12) + "\n", host.Screen());
+            Assert.Equal("NextArrow", pagination.transform.GetChild(pagination.transform.childCount - 1).tag);
+            pagination.SetCurrentIndex(35);
+            Assert.Contains("Pages: " + new string('○', 35) + "●\n", host.Screen());
+            Assert.True(pagination.transform.GetChild(37).GetComponent<UnityEngine.UI.Image>().enabled);
+        }
+
+        [Fact]
         public void LetterFilterKeepsMatchingItemsSorted()
         {
             var host = App();
@@ -118,6 +139,8 @@ namespace Tests
             var screen = Click(host, "A");
             Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", screen);
             Assert.DoesNotContain("NextPage", screen);
+            Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", Click(host, "Menu"));
+            Assert.Single(Object.FindObjectsOfType<SplineWalker>(), w => w.gameObject.activeInHierarchy);
             Assert.Contains("List: 3 Rivers College [16x8]\n", Click(host, "#"));
             screen = Click(host, "ALL");
             Assert.Contains(Colleges, screen);
@@ -148,6 +171,7 @@ namespace Tests
             Assert.InRange(host.Scene.View.transform.Find("UIElements").eulerAngles.y, 85, 95);
 
             Click(host, "Main Quad", 3);
+            Assert.InRange(Object.FindObjectOfType<ValroLin.UI.MediaPanoramaSpherical>().transform.eulerAngles.y, 85, 95);
             Click(host, "NextStop", 3);
             Assert.Contains("Video guide:", host.Screen());
             Click(host, "showMenu");
@@ -156,6 +180,8 @@ namespace Tests
             var hidden = Click(host, "hideMenu");
             Assert.DoesNotContain("List:", hidden);
             Assert.True(host.Scene.App.Resolve<VideoPlayer>().IsPlaying());
+            Click(host, "NextStop", 0.2f);
+            Assert.Contains(MainQuad, Click(host, "showMenu"));
         }
 
         [Fact]

@@ -312,18 +312,19 @@ namespace ValroLin.MVC.View
 
             // Marked loaded before the request finishes so a second Spawn does not start a
             // duplicate download. A URL not starting with "http" leaves the flag set with no
-            // download and the spinner still on.
+            // download and the spinner still on, until Despawn clears it. A reply that comes after
+            // Despawn, or for the tile's earlier content, is dropped.
             isTextureLoaded = true;
-            if (contentViewModel.ThumbnailURL.StartsWith("http"))
+            string url = contentViewModel.ThumbnailURL;
+            if (url.StartsWith("http"))
             {
-                DownloaderService.Instance.DownloadRawImage(contentViewModel.ThumbnailURL, TextureLoaded);
+                DownloaderService.Instance.DownloadRawImage(url, bytes => { if (isTextureLoaded && url == contentViewModel.ThumbnailURL) TextureLoaded(bytes); });
             }
         }
 
         protected void TextureLoaded(byte[] resourceLoaded)
         {
-            // A null result leaves the spinner visible and isTextureSet false, so UnloadTexture
-            // will not reset this tile.
+            // A null result leaves the spinner visible and isTextureSet false until Despawn.
             if (resourceLoaded == null) return;
             loadingSpinner.GetComponent<MeshRenderer>().enabled = false;
             SetTexture(resourceLoaded);
@@ -341,9 +342,10 @@ namespace ValroLin.MVC.View
 
         protected virtual void UnloadTexture()
         {
-            // Both flags must be set: a tile whose download is still pending is left untouched, so
-            // a late callback can still set its texture.
+            // A tile whose download is pending or failed is only marked unloaded, so the next Spawn
+            // asks again and the late reply is dropped.
             if (!isTextureLoaded) return;
+            isTextureLoaded = false;
             if (!isTextureSet) return;
 
             // Only textures created by SetTexture are destroyed; the placeholder is reused across
@@ -355,7 +357,6 @@ namespace ValroLin.MVC.View
 
             thumbnailImage.texture = defaultTexture;
 
-            isTextureLoaded = false;
             isTextureSet = false;
         }
 

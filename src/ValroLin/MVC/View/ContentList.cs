@@ -199,11 +199,13 @@ namespace ValroLin.MVC.View
 
 	    /// <summary>
 	    /// Returns every page and its items to the pool, using the view model as key for content
-	    /// items and the empty-item path for placeholders. The inner loop ends only because pooling
-	    /// detaches each child from the page.
+	    /// items and the empty-item path for placeholders, and forgets them. The inner loop ends
+	    /// only because pooling detaches each child from the page.
 	    /// </summary>
 	    private void RemoveAllPages()
 	    {
+		    contentPages.Clear();
+		    contentItems.Clear();
 		    while (transform.childCount > 0)
 		    {
 			    Transform pageTransform = transform.GetChild(0);
@@ -225,7 +227,7 @@ namespace ValroLin.MVC.View
 	    }
         
         /// <summary>
-        /// Builds the visible page at 0.5, the next at 0.75 if more than four items exist, and the
+        /// Builds the visible page at 0.5, the next at 0.75 if items lie past the visible page, and the
         /// previous at 0.25 if the index is past zero. SetAsFirstSibling keeps the visible page as
         /// the last child, which SetSelectedContentItem relies on.
         /// </summary>
@@ -236,7 +238,7 @@ namespace ValroLin.MVC.View
 	        RectTransform tempPage = CreatePage(currentInfo.index, 0.5f);
 
 			Debug.logger.Log("Created first page");
-			if (sortedViewModels.Length > 4)
+			if (currentInfo.index + 4 < sortedViewModels.Length)
 			{
 	            tempPage = CreatePage(currentInfo.index + 4, 0.75f);
 				tempPage.SetAsFirstSibling();
@@ -264,7 +266,6 @@ namespace ValroLin.MVC.View
 	    private void OnPageReachPosition(SplineWalker walker)
         {
             isScrolling = false;
-            contentPages.Remove(walker.gameObject);
             // The page that lands in view becomes the last child, as SetSelectedContentItem expects.
             if (walker.currentTime == 0.5f)
             {
@@ -274,6 +275,7 @@ namespace ValroLin.MVC.View
             // check if the page is offscreen
             if (walker.currentTime == 0 || walker.currentTime == 1)
             {
+	            contentPages.Remove(walker.gameObject);
 	            int childCount = walker.transform.childCount;
 	            while (walker.transform.childCount > 0)
 	            {
@@ -281,6 +283,7 @@ namespace ValroLin.MVC.View
 		            ContentItem cie = go.GetComponent<ContentItem>();
 		            if (cie != null)
 		            {
+			            contentItems.Remove(cie);
 			            poolManager.StoreGameObject(cie.ContentViewModel, cie.Despawn());
 		            }
 		            else
@@ -599,8 +602,8 @@ namespace ValroLin.MVC.View
 	    }
 
 	    /// <summary>
-	    /// Walks the filtered list to see whether the old selection comes before the new one; if
-	    /// the new item is not on the visible page (last child), one page is turned in that
+	    /// Walks the filtered list to see whether the visible page starts before the new selection;
+	    /// if the new item is not on the visible page (last child), one page is turned in that
 	    /// direction.
 	    /// </summary>
 	    public void SetSelectedContentItem(ContentViewModel cvm)
@@ -622,9 +625,10 @@ namespace ValroLin.MVC.View
 		    selectedContentItem = contentItem;
 		    selectedContentItem.SetSelected(true);
 		    bool isForward = true;
+		    int position = 0;
 		    foreach (ContentViewModel svm in sortedViewModels)
 		    {
-			    if (svm == previouslySelectedContentViewModel)
+			    if (position++ == currentInfo.index)
 			    {
 				    isForward = false;
 			    }

@@ -102,7 +102,7 @@ namespace ValroLin.MVC.View
 			// Before the last partial row, the row is filled back to MAX_DOTS dots plus the two
 			// arrows. With 80 pages that holds for pages 1 to 72.
 			if (PAGE_COUNT > MAX_DOTS && currentIndex <= (PAGE_COUNT / MAX_DOTS) * MAX_DOTS) {
-				while (transform.childCount <= MAX_DOTS + 2) {
+				while (transform.childCount < MAX_DOTS + 2) {
 					int index = transform.childCount;
 					GameObject go = Instantiate (EmptyDot) as GameObject;
 					go.transform.SetParent (transform);
@@ -128,7 +128,7 @@ namespace ValroLin.MVC.View
 					child.SetSiblingIndex (0);
 				}
 				else if (child.gameObject.tag == "NextArrow") {
-					if (((currentIndex / MAX_DOTS) + 1) * MAX_DOTS < PAGE_COUNT) {
+					if ((((currentIndex - 1) / MAX_DOTS) + 1) * MAX_DOTS < PAGE_COUNT) {
 						child.GetComponent<UnityEngine.UI.Image>().enabled = true;
 					}
 					else {
@@ -166,8 +166,8 @@ namespace ValroLin.MVC.View
 				if (previousIndex == -1) {
 					emptyObj.transform.SetSiblingIndex (1);
 				} else {
-					// The empty dot is moved to where the selector was last, which swaps the two.
-					emptyObj.transform.SetSiblingIndex (previousIndex);
+					// The empty dot is moved to the slot where the selector was last, which swaps the two.
+					emptyObj.transform.SetSiblingIndex (((previousIndex - 1) % MAX_DOTS) + 1);
 				}
 			}
 			previousIndex = currentIndex;

@@ -323,6 +323,8 @@ namespace ValroLin.MVC.View
 			this.StopAllCoroutines ();
 			if (visible)
 			{
+				// A list switched on by SetSelectedContentItem while hidden must stay on now.
+				CancelInvoke ("DeactivateListWorkAround");
 				contentList.gameObject.SetActive (true);
 				this.utilParent.SetActive (true);
 				StartCoroutine (FadeUIElements (0.0f, 1.0f, 1f));

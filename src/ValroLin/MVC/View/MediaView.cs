@@ -61,7 +61,7 @@ namespace ValroLin.MVC.View
 
 			// The previous media is cleared only once the new one has loaded, so the old scene
 			// stays visible while loading.
-			medi.Show (mvm, Quaternion.Euler (0, rotatingChildTransform.rotation.y, 0), (IMedia loadedMedia) => 
+			medi.Show (mvm, Quaternion.Euler (0, rotatingChildTransform.eulerAngles.y, 0), (IMedia loadedMedia) => 
 				{
 					ClearActiveMedia();
 					this.activeMedia = loadedMedia;
@@ -174,9 +174,12 @@ namespace ValroLin.MVC.View
 					button = hotspot.AddComponent<Button>();
 				}
 
-				// A new HotspotBehaviour is added every time, so a pooled object reused again
-				// gains another one.
-				HotspotBehaviour hotspotBehaviour = hotspot.AddComponent<HotspotBehaviour>();
+				// A pooled object reused again keeps its one HotspotBehaviour.
+				HotspotBehaviour hotspotBehaviour = hotspot.GetComponent<HotspotBehaviour>();
+				if (hotspotBehaviour == null)
+				{
+					hotspotBehaviour = hotspot.AddComponent<HotspotBehaviour>();
+				}
 				hotspotBehaviour.hotspotViewModel = hsvm;
 
 				button.ClickHandler = () => HotSpotSelectedAction.Invoke (hsvm);

@@ -101,6 +101,8 @@ public class ScrollingText : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 	{
 		RectTransform oldT = (RectTransform)textHolder.transform;
 
+		// Back to the start, as Update no longer moves a text that does not scroll.
+		oldT.anchoredPosition = originalStartPosition;
 		this.shouldScroll = false;
 		this.originalText = newText;
 		textHolder.text = originalText;

@@ -304,7 +304,7 @@ namespace ValroLin.MVC.View
 			stopNav.UpdateLocationText(mediaVM.Text);
 
 			int contentListLength = contentView.GetCurrentListLength();
-			hideMenu.gameObject.SetActive(true);
+			hideMenu.gameObject.SetActive(false);
 			// A menu toggle is offered only when the list has at least two entries and the back
 			// button is visible. Otherwise there is no other item to return to.
 			if (contentListLength < 2 || !back.gameObject.activeSelf)
