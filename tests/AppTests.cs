@@ -113,6 +113,27 @@ namespace Tests
         }
 
         [Fact]
+        public void TileAsksForItsThumbnailAgainAfterAMissingOrOvertakenDownload()
+        {
+            var host = App();
+            var item = Object.FindObjectsOfType<ValroLin.MVC.View.ContentItem>().First(i => i.gameObject.activeInHierarchy);
+            var vm = item.ContentViewModel;
+            int Asked() { lock (Server.Requests) return Server.Requests.Count(r => r.Contains(vm.ThumbnailURL)); }
+            foreach (var url in new[] { "none", "http://cdn.example/media/loc/other.jpg" })
+            {
+                item.Despawn();
+                item.ContentViewModel = new ValroLin.MVC.Controller.ContentViewModel(0, "0", "Other", url, vm.ResourcePath, null);
+                item.Spawn();
+                item.Despawn();
+                item.ContentViewModel = vm;
+                int asked = Asked();
+                item.Spawn();
+                host.Run(1);
+                Assert.True(Asked() > asked, url);
+            }
+        }
+
+        [Fact]
         public void PageDotsKeepOneRowOf36WithArrowsAtTheEnds()
         {
             var host = App();
