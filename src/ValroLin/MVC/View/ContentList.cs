@@ -227,7 +227,7 @@ namespace ValroLin.MVC.View
 	    }
         
         /// <summary>
-        /// Builds the visible page at 0.5, the next at 0.75 if items lie past the visible page, and the
+        /// Builds the visible page at 0.5, the next at 0.75 if items lie past it, and the
         /// previous at 0.25 if the index is past zero. SetAsFirstSibling keeps the visible page as
         /// the last child, which SetSelectedContentItem relies on.
         /// </summary>
