@@ -83,11 +83,14 @@ namespace Tests
             var screen = Click(host, "Main Quad", 3);
             Assert.Contains("Stop: Quad Entrance", screen);
             Assert.Contains("Media: MediaPanoramaSpherical 16x8", screen);
+            Assert.DoesNotContain("hideMenu", screen);
             screen = Click(host, "showMenu");
             Assert.Contains("Title: MAIN QUAD", screen);
             Assert.Contains(MainQuad, screen);
             host.Do("swipe left");
             Assert.Contains("List: Chapel [16x8] | Fountain [16x8] | Sculpture Garden [16x8]", host.Screen());
+            Click(host, "Clock Tower", 3);
+            Assert.Contains(MainQuad, Click(host, "showMenu"));
         }
 
         [Fact]
@@ -121,6 +124,45 @@ namespace Tests
         }
 
         [Fact]
+        public void TileAsksForItsThumbnailAgainAfterAMissingOrOvertakenDownload()
+        {
+            var host = App();
+            var item = Object.FindObjectsOfType<ValroLin.MVC.View.ContentItem>().First(i => i.gameObject.activeInHierarchy);
+            var vm = item.ContentViewModel;
+            int Asked() { lock (Server.Requests) return Server.Requests.Count(r => r.Contains(vm.ThumbnailURL)); }
+            foreach (var url in new[] { "none", "http://cdn.example/media/loc/other.jpg" })
+            {
+                item.Despawn();
+                item.ContentViewModel = new ValroLin.MVC.Controller.ContentViewModel(0, "0", "Other", url, vm.ResourcePath, null);
+                item.Spawn();
+                item.Despawn();
+                item.ContentViewModel = vm;
+                int asked = Asked();
+                item.Spawn();
+                host.Run(1);
+                Assert.True(Asked() > asked, url);
+            }
+        }
+
+        [Fact]
+        public void PageDotsKeepOneRowOf36WithArrowsAtTheEnds()
+        {
+            var host = App();
+            var pagination = Host.Find("Pagination").GetComponent<ValroLin.MVC.View.ContentPagination>();
+            pagination.SetPageCount(50);
+            foreach (int page in new[] { 2, 35, 36, 37, 38 })
+            {
+                pagination.SetCurrentIndex(page - 1);
+                host.Run(0.1f);
+            }
+            Assert.Contains("Pages: ○●" + new string('○', 12) + "\n", host.Screen());
+            Assert.Equal("NextArrow", pagination.transform.GetChild(pagination.transform.childCount - 1).tag);
+            pagination.SetCurrentIndex(35);
+            Assert.Contains("Pages: " + new string('○', 35) + "●\n", host.Screen());
+            Assert.True(pagination.transform.GetChild(37).GetComponent<UnityEngine.UI.Image>().enabled);
+        }
+
+        [Fact]
         public void LetterFilterKeepsMatchingItemsSorted()
         {
             var host = App();
@@ -129,6 +171,8 @@ namespace Tests
             var screen = Click(host, "A");
             Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", screen);
             Assert.DoesNotContain("NextPage", screen);
+            Assert.Contains("List: Alder University [16x8] | Aspen Academy [16x8]\n", Click(host, "Menu"));
+            Assert.Single(Object.FindObjectsOfType<SplineWalker>(), w => w.gameObject.activeInHierarchy);
             Assert.Contains("List: 3 Rivers College [16x8]\n", Click(host, "#"));
             screen = Click(host, "ALL");
             Assert.Contains(Colleges, screen);
@@ -159,6 +203,7 @@ namespace Tests
             Assert.InRange(host.Scene.View.transform.Find("UIElements").eulerAngles.y, 85, 95);
 
             Click(host, "Main Quad", 3);
+            Assert.InRange(Object.FindObjectOfType<ValroLin.UI.MediaPanoramaSpherical>().transform.eulerAngles.y, 85, 95);
             Click(host, "NextStop", 3);
             Assert.Contains("Video guide:", host.Screen());
             Click(host, "showMenu");
@@ -167,6 +212,8 @@ namespace Tests
             var hidden = Click(host, "hideMenu");
             Assert.DoesNotContain("List:", hidden);
             Assert.True(host.Scene.App.Resolve<VideoPlayer>().IsPlaying());
+            Click(host, "NextStop", 0.2f);
+            Assert.Contains(MainQuad, Click(host, "showMenu"));
 
             Click(host, "home");
             Click(host, "Main Quad", 3);
