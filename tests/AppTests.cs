@@ -258,6 +258,11 @@ namespace Tests
             Assert.Contains("Stop: Quad Entrance", screen);
             Assert.DoesNotContain("Loading", screen);
             Assert.Contains(Server.Requests, r => r.Contains("p1001_4096.jpg"));
+
+            // A download that fails answers null; the next panorama still gets its image.
+            Object.FindObjectOfType<ValroLin.UI.MediaPanoramaSpherical>().SetTexture(null);
+            Assert.Contains("Media: MediaPanoramaSpherical 16x8", Click(host, "NextStop", 3));
+            Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]

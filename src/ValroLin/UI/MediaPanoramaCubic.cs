@@ -141,9 +141,9 @@ namespace ValroLin.UI
 		public void SetTexture(byte[] img, CubemapFace cubemapFace) {
 			Texture2D tex = new Texture2D(2, 2, TextureFormat.RGB24, false);
 			// Each face gets its own new 2x2 texture, which TextureSetter fills from the image
-			// bytes.
+			// bytes; a failed download (null) leaves it blank.
 			cubeMeshRenderers[(int)cubemapFace].material.mainTexture = tex;
-			MonoSingletone<ValroLin.Services.TextureSetter>.Instance.SetTexture(img, tex);
+			if (img != null) MonoSingletone<ValroLin.Services.TextureSetter>.Instance.SetTexture(img, tex);
 		}
 
 		#region Texture Loading

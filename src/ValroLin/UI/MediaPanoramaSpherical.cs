@@ -96,7 +96,8 @@ namespace ValroLin.UI {
       // Emission starts at 0 so the FadeImageInOut ramp to 1 fades the image in.
       panoramaRenderer.material.SetFloat("_EmissionIntensity",0f);
       panoramaRenderer.material.mainTexture = tex;
-      MonoSingletone<ValroLin.Services.TextureSetter>.Instance.SetTexture(img, tex);
+      // A failed download answers null: the texture stays blank and TextureSetter gets nothing.
+      if (img != null) MonoSingletone<ValroLin.Services.TextureSetter>.Instance.SetTexture(img, tex);
 
       Crosshair crosshair = this.Resolve<Crosshair>();
       crosshair.SetTooltipText(string.Empty);
