@@ -68,7 +68,7 @@ namespace ValroLin.Input
 		{
 			// This default drives the animator; replacing FocusHandler from outside drops those
 			// bool updates.
-			FocusHandler = new Action<bool>(SetFocused);
+			FocusHandler = SetFocused;
 			itemAnimator = GetComponent<Animator>();
 		}
 

@@ -78,7 +78,7 @@ namespace ValroLin.UI
 
 			// Create Breadcrumb
 			GameObject breadcrumbResource = Resources.Load( BREADCRUMB_RESOURCE_PATH ) as GameObject;
-			GameObject breadcrumbClone = Instantiate( breadcrumbResource, Vector3.zero, Quaternion.identity ) as GameObject;
+			GameObject breadcrumbClone = Instantiate( breadcrumbResource, Vector3.zero, Quaternion.identity );
 			breadcrumbClone.name = "Breadcrumb_" + text;
 			Transform breadcrumbCloneTransform = breadcrumbClone.transform;
 			breadcrumbCloneTransform.parent = transform;

@@ -35,7 +35,7 @@ namespace ValroLin.UI
         /// </summary>
         public UICircle CreateCircle()
         {
-            GameObject go = Object.Instantiate(circlePrefab) as GameObject;
+            GameObject go = Object.Instantiate(circlePrefab);
             Transform transform = go.transform;
             transform.parent = this.transform;
             transform.localPosition = Vector3.zero;

@@ -67,7 +67,7 @@ namespace ValroLin.UI
 
 			// Create Letter
 			GameObject letterResource = Resources.Load( LETTER_RESOURCE_PATH ) as GameObject;
-			GameObject letterClone = Instantiate( letterResource, Vector3.zero, Quaternion.identity ) as GameObject;
+			GameObject letterClone = Instantiate( letterResource, Vector3.zero, Quaternion.identity );
 			letterClone.name = "Letter_" + character;
 			Transform letterCloneTransform = letterClone.transform;
 			letterCloneTransform.parent = transform;
