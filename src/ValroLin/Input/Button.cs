@@ -156,8 +156,8 @@ namespace ValroLin.Input
 			{
 				// Drains CurrentGazeTime down to 0 and shows it. At speed 3 and 60 fps, each frame
 				// removes about 0.05, so a full 1.0 empties in about a third of a second.
-				float newGazeTime = CurrentGazeTime = Mathf.Max(0f, CurrentGazeTime - gazeDepleteSpeed * Time.deltaTime);
-				SetGazeTime(newGazeTime);
+				CurrentGazeTime = Mathf.Max(0f, CurrentGazeTime - gazeDepleteSpeed * Time.deltaTime);
+				SetGazeTime(CurrentGazeTime);
 				yield return null;
 			}
 			yield return null;

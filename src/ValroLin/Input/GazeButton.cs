@@ -165,8 +165,8 @@ namespace ValroLin.Input
 
             while (CurrentGazeTime > 0)
             {
-                float currentDeplete; CurrentGazeTime = currentDeplete = Mathf.Max(0f, CurrentGazeTime - gazeDepleteSpeed * Time.deltaTime);
-                SetGazeTime(currentDeplete);
+                CurrentGazeTime = Mathf.Max(0f, CurrentGazeTime - gazeDepleteSpeed * Time.deltaTime);
+                SetGazeTime(CurrentGazeTime);
                 yield return null;
             }
             yield return null;

@@ -93,8 +93,7 @@ namespace ValroLin.UI {
       // Samples every fourth bin, 32 of 128; their mean is scaled by 100 and clamped to 0..1, so a
       // mean of 0.005 gives volume 0.5.
       for (int i = 0; i < SPECTRUM_MAX; i += VOLUME_INTERVAL) {
-        float ratio = 1f;
-        volumeValue += (samples[i] * ratio);
+        volumeValue += samples[i];
       }
 
       volume = Mathf.Clamp01((volumeValue / VOLUME_COUNT) * VOLUME_MULTIPLIER);

@@ -43,8 +43,6 @@ namespace ValroLin.UI
 		// Use this method to make sure the canvas is up to date before we render the breadcrumbs
 		protected IEnumerator AddBreadcrumbs( string[] titles )
 		{
-			float offset = 0.5f / titles.Length;
-
 			// Starts at the current count, which SetBreadcrumbs has emptied, so every title is added.
 			for( int i = breadcrumbs.Count; i < titles.Length; i ++ )
 			{

@@ -83,9 +83,7 @@ namespace ValroLin.UI
             // from it.
             yield return 0;
 
-            Vector3 rectSizeDelta = Vector2.Scale(toastText.rectTransform.sizeDelta, TOAST_SIZE_MULTIPLIER);
-
-            toastRect.rectTransform.sizeDelta = rectSizeDelta;
+            toastRect.rectTransform.sizeDelta = Vector2.Scale(toastText.rectTransform.sizeDelta, TOAST_SIZE_MULTIPLIER);
         }
 
         protected void StartFadeOut(float duration)
