@@ -54,10 +54,10 @@ namespace ValroLin.UI {
       // Asking for the guide already playing does nothing, so playback is not restarted.
       if (IsSameGuide(guideViewModel)) { return; }
       Stop();
-      currentGuidVM = guideViewModel;
+      currentGuideVM = guideViewModel;
       // While muted the guide is still recorded as current, but nothing is downloaded.
       if (isMuted) { return; }
-      PlayClip(currentGuidVM.URL);
+      PlayClip(currentGuideVM.URL);
     }
 
     public override void Stop() {
@@ -70,7 +70,7 @@ namespace ValroLin.UI {
       audioClip = null;
       if (www != null) { www.Dispose(); }
       www = null;
-      currentGuidVM = null;
+      currentGuideVM = null;
     }
 
     protected void PlayClip(string url) {

@@ -9,10 +9,10 @@ namespace ValroLin.UI {
   public abstract class Guide : MonoBehaviour {
     [SerializeField]
     protected Toggle muteToggle;
-    protected GuideViewModel currentGuidVM;
+    protected GuideViewModel currentGuideVM;
     protected bool isMuted;
 
-    public GuideViewModel CurrentGuideVM { get { return currentGuidVM; } }
+    public GuideViewModel CurrentGuideVM { get { return currentGuideVM; } }
 
     public abstract void Play(GuideViewModel guideViewModel);
     public abstract void Stop();
@@ -22,9 +22,9 @@ namespace ValroLin.UI {
     }
 
     public bool IsSameGuide(GuideViewModel guideViewModel) {
-      if (currentGuidVM == null) { return false; }
+      if (currentGuideVM == null) { return false; }
       // Guides are compared by ID only, so the same ID with another URL counts as the same guide.
-      return currentGuidVM.ID == guideViewModel.ID;
+      return currentGuideVM.ID == guideViewModel.ID;
     }
 
     protected void OnToggle() {

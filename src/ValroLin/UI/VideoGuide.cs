@@ -34,7 +34,7 @@ namespace ValroLin.UI {
     }
 
     public void Play() {
-      if (currentGuidVM != null) { Play(currentGuidVM); }
+      if (currentGuideVM != null) { Play(currentGuideVM); }
     }
 
     public override void Play(GuideViewModel guideViewModel) {
@@ -46,13 +46,13 @@ namespace ValroLin.UI {
       string url = guideViewModel.URL;
 
       if (IsSameGuide(guideViewModel)) { return; }
-      // Stop clears currentGuidVM, so it is set again only after the new video is started.
+      // Stop clears currentGuideVM, so it is set again only after the new video is started.
       Stop();
       videoPlayer.InitVideo(url, this, null, true, string.Empty);
       if (!isFlipped) { isFlipped = true; }
       // The handle is kept so Stop can cancel the delayed show of the screen.
       waitForPlay = StartCoroutine(SetScreenActive());
-      currentGuidVM = guideViewModel;
+      currentGuideVM = guideViewModel;
     }
 
     public void Pause() {
@@ -67,7 +67,7 @@ namespace ValroLin.UI {
       if (waitForPlay != null) { StopCoroutine(waitForPlay); }
       videoPlayer.StopCurrentVideo();
       screen.SetActive(false);
-      currentGuidVM = null;
+      currentGuideVM = null;
     }
 
     /// <summary>
