@@ -429,7 +429,7 @@ namespace Tests
             root.SetActive(true);
             var clicked = new List<string>();
             (input.HomeAction, input.BackAction, input.HideAction) = (() => clicked.Add("Home"), () => clicked.Add("Back"), () => clicked.Add("Hide"));
-            (input.NextStopAction, input.PreviousStopAction, input.SupplementalMediaButton) = (() => clicked.Add("Next"), () => clicked.Add("Previous"), () => clicked.Add("Supplemental"));
+            (input.NextStopAction, input.PreviousStopAction, input.SupplementalMediaAction) = (() => clicked.Add("Next"), () => clicked.Add("Previous"), () => clicked.Add("Supplemental"));
 
             for (int i = 0; i < buttons.Length; i++)
             {

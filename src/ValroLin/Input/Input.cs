@@ -47,7 +47,7 @@ namespace ValroLin.Input
 
         public System.Action PreviousStopAction { set { previousStopButton.ClickHandler = value; } }
 
-        public System.Action SupplementalMediaButton { set { supplementalMediaButton.ClickHandler = value; } }
+        public System.Action SupplementalMediaAction { set { supplementalMediaButton.ClickHandler = value; } }
 
         protected void Awake()
         {
