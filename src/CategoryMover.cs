@@ -52,13 +52,13 @@ public class CategoryMover : MonoBehaviour
     /// <summary>
     /// Keeps the flag, both animators and OnPushBack listeners in step.
     /// </summary>
-    public void SetMenuActive(bool a)
+    public void SetMenuActive(bool isActive)
     {
-        active = a;
+        active = isActive;
 
         this.UIElementsAnimator.SetBool("Back", this.active);
-        this.anim.SetBool("Active", a);
-        this.anim.SetBool("Inactive", !a);
+        this.anim.SetBool("Active", isActive);
+        this.anim.SetBool("Inactive", !isActive);
 
         if (OnPushBack != null) { OnPushBack(this.active); }
     }

@@ -10,10 +10,10 @@ public static class Extensions
     /// </summary>
     public static void GetInterfaces<T>(this GameObject go, out List<T> resultList) where T : class
     {
-        MonoBehaviour[] localSkills = GameObject.FindObjectsOfType<MonoBehaviour>();
+        MonoBehaviour[] behaviours = GameObject.FindObjectsOfType<MonoBehaviour>();
         resultList = new List<T>();
 
-        foreach (MonoBehaviour mb in localSkills)
+        foreach (MonoBehaviour mb in behaviours)
         {
             if (mb is T)
             {
