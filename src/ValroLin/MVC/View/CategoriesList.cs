@@ -35,7 +35,7 @@ namespace ValroLin.MVC.View
             for (int i = 0; i < categories.Length; i++)
             {
                 string id = categories[i].ID;
-                GameObject go = Instantiate(buttonPrefab) as GameObject;
+                GameObject go = Instantiate(buttonPrefab);
                 go.name = categories[i].Text;
                 go.transform.SetParent(transform);
                 go.transform.localPosition = Vector3.down * spacing * i;

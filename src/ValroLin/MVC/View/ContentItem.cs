@@ -448,7 +448,7 @@ namespace ValroLin.MVC.View
             // Anchors are set to the opposite corner of the caption's position, so a TopLeft
             // caption anchors at (1, 0) and sits outside the tile on that side.
             if (tp == TextPosition.TopLeft) {
-                rect.anchoredPosition = (Vector2)TopLeft;
+                rect.anchoredPosition = TopLeft;
                 rect.anchorMin = anchorMin_TopLeft;
                 rect.anchorMax = anchorMax_TopLeft;
                 rect.pivot = pivot_TopLeft;
@@ -457,7 +457,7 @@ namespace ValroLin.MVC.View
                 this.gradient.GetComponent<RectTransform>().offsetMax = reset_right_top;
             }
             else if (tp == TextPosition.TopRight) {
-                rect.anchoredPosition = (Vector2)TopRight;
+                rect.anchoredPosition = TopRight;
                 rect.anchorMin = anchorMin_TopRight;
                 rect.anchorMax = anchorMax_TopRight;
                 rect.pivot = pivot_TopRight;
@@ -466,7 +466,7 @@ namespace ValroLin.MVC.View
                 this.gradient.GetComponent<RectTransform>().offsetMax = reset_right_top;
             }
             else if (tp == TextPosition.BottomLeft) {
-                rect.anchoredPosition = (Vector2)BottomLeft;
+                rect.anchoredPosition = BottomLeft;
                 rect.anchorMin = anchorMin_BottomLeft;
                 rect.anchorMax = anchorMax_BottomLeft;
                 rect.pivot = pivot_BottomLeft;
@@ -480,7 +480,7 @@ namespace ValroLin.MVC.View
                 this.gradient.GetComponent<RectTransform>().offsetMax = right_top_BottomLeft;
             }
             else if (tp == TextPosition.BottomRight) {
-                rect.anchoredPosition = (Vector2)BottomRight;
+                rect.anchoredPosition = BottomRight;
                 rect.anchorMin = anchorMin_BottomRight;
                 rect.anchorMax = anchorMax_BottomRight;
                 rect.pivot = pivot_BottomRight;

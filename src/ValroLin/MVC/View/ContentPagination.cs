@@ -24,7 +24,7 @@ namespace ValroLin.MVC.View
 		void Show(){
 			int index = 1;
 
-			GameObject prev = GameObject.Instantiate (prevArrow) as GameObject;
+			GameObject prev = GameObject.Instantiate (prevArrow);
 			prev.transform.SetParent (transform);
 			prev.transform.localScale = Vector3.one;
 			prev.transform.position = transform.position;
@@ -35,9 +35,9 @@ namespace ValroLin.MVC.View
 			while (index <= (PAGE_COUNT > MAX_DOTS ? MAX_DOTS : PAGE_COUNT)) {
 				GameObject go = null;
 				if (index == 1) {
-					go = Instantiate (SelectorDot) as GameObject;
+					go = Instantiate (SelectorDot);
 				} else {
-					go = Instantiate (EmptyDot) as GameObject;
+					go = Instantiate (EmptyDot);
 				}
 				go.transform.SetParent (transform);
 				go.transform.localScale = Vector3.one;
@@ -47,7 +47,7 @@ namespace ValroLin.MVC.View
 				index++;
 			}
 
-			GameObject next = GameObject.Instantiate (nextArrow) as GameObject;
+			GameObject next = GameObject.Instantiate (nextArrow);
 			next.transform.SetParent (transform);
 			next.transform.localScale = Vector3.one;
 			next.transform.position = transform.position;
@@ -104,7 +104,7 @@ namespace ValroLin.MVC.View
 			if (PAGE_COUNT > MAX_DOTS && currentIndex <= (PAGE_COUNT / MAX_DOTS) * MAX_DOTS) {
 				while (transform.childCount < MAX_DOTS + 2) {
 					int index = transform.childCount;
-					GameObject go = Instantiate (EmptyDot) as GameObject;
+					GameObject go = Instantiate (EmptyDot);
 					go.transform.SetParent (transform);
 					go.transform.localScale = Vector3.one;
 					go.transform.localRotation = Quaternion.Euler (Vector3.zero);

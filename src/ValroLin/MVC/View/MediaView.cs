@@ -102,7 +102,7 @@ namespace ValroLin.MVC.View
 		{
 			UnityEngine.GameObject gameObject = Resources.Load(resourcePath) as GameObject;
 
-			GameObject gameObjectInstance = GameObject.Instantiate (gameObject) as GameObject;
+			GameObject gameObjectInstance = GameObject.Instantiate (gameObject);
 
 			IMedia media = gameObjectInstance.GetComponent<IMedia> ();
 			if (media == null)
@@ -152,10 +152,8 @@ namespace ValroLin.MVC.View
 
 		public void DrawHotspots(List<HotspotViewModel> hotspotViewModels)
 		{
-			foreach (HotspotViewModel h in hotspotViewModels)
+			foreach (HotspotViewModel hsvm in hotspotViewModels)
 			{
-				HotspotViewModel hsvm = (HotspotViewModel)h;
-
 				// centroid calculation
 				Vector3 centroid = new Vector3(0, 0, 0);
 				for(int i = 0; i < hsvm.Coordinates.Length; i++) {
