@@ -43,10 +43,8 @@ namespace ValroLin.MVC.Model
         /// Runs as a coroutine, but all work happens before the first yield, so it finishes in the
         /// first step.
         /// </summary>
-        private IEnumerator DeserializeJson(ThreadInfo o)
+        private IEnumerator DeserializeJson(ThreadInfo tInfo)
         {
-            var tInfo = o;
-
             var JsonSettings = new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.None

@@ -276,7 +276,6 @@ namespace ValroLin.MVC.View
             if (walker.currentTime == 0 || walker.currentTime == 1)
             {
 	            contentPages.Remove(walker.gameObject);
-	            int childCount = walker.transform.childCount;
 	            while (walker.transform.childCount > 0)
 	            {
 		            GameObject go = walker.transform.GetChild(0).gameObject;

@@ -390,8 +390,7 @@ namespace ValroLin.MVC.View
 
 		public void HideListFromView()
 		{
-			bool hideAsign= true;
-			this.contentList.Hide (hideAsign);
+			this.contentList.Hide (true);
 		}
 
 		public void ShowMainNavigation()

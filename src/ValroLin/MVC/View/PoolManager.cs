@@ -121,8 +121,7 @@ namespace ValroLin.MVC.View
 
             // New instances appear at the shared spawn position with no rotation; callers place
             // them afterwards.
-            GameObject go = Object.Instantiate(loadedPrefab, ContentView.ITEM_SPAWN_POSITION, Quaternion.identity);
-            return go;
+            return Object.Instantiate(loadedPrefab, ContentView.ITEM_SPAWN_POSITION, Quaternion.identity);
         }
     }
 }
