@@ -91,8 +91,8 @@ namespace ValroLin.MVC.View
             contentGroups = new List<ContentViewModelGroup>();
             contentItems = new List<ContentItem>();
 
-            pageGoalPosition = new float[5];
-            currentPagePosition = new float[5];
+            pageGoalPosition = new float[NUM_PAGES];
+            currentPagePosition = new float[NUM_PAGES];
 
             poolManager = PoolManager.Instance;
             splineTransformer = GetComponent<SplineTransformer>();
@@ -238,24 +238,24 @@ namespace ValroLin.MVC.View
 	        RectTransform tempPage = CreatePage(currentInfo.index, 0.5f);
 
 			Debug.logger.Log("Created first page");
-			if (currentInfo.index + 4 < sortedViewModels.Length)
+			if (currentInfo.index + ITEMS_PER_PAGE < sortedViewModels.Length)
 			{
-	            tempPage = CreatePage(currentInfo.index + 4, 0.75f);
+	            tempPage = CreatePage(currentInfo.index + ITEMS_PER_PAGE, 0.75f);
 				tempPage.SetAsFirstSibling();
 			}
 
             if (currentInfo.index > 0)
             {
-                tempPage = CreatePage(currentInfo.index - 4, 0.25f);
+                tempPage = CreatePage(currentInfo.index - ITEMS_PER_PAGE, 0.25f);
                 tempPage.SetAsFirstSibling();
             }
 
             // Ceiling division, e.g. 9 items give (9-1)/4+1 = 3 pages; zero items still give 1.
-            contentPagination.SetPageCount((sortedViewModels.Length - 1) / 4 + 1);
+            contentPagination.SetPageCount((sortedViewModels.Length - 1) / ITEMS_PER_PAGE + 1);
 
             if (currentInfo.index > 0)
             {
-                contentPagination.SetCurrentIndex(currentInfo.index / 4);
+                contentPagination.SetCurrentIndex(currentInfo.index / ITEMS_PER_PAGE);
             }
         }
 
@@ -313,7 +313,7 @@ namespace ValroLin.MVC.View
             currentInfo.index -= ITEMS_PER_PAGE;
             if (currentInfo.index > 0)
             {
-	            RectTransform tempPage = CreatePage(currentInfo.index - 4, 0);
+	            RectTransform tempPage = CreatePage(currentInfo.index - ITEMS_PER_PAGE, 0);
                 tempPage.SetAsFirstSibling();
             }
             else
@@ -331,7 +331,7 @@ namespace ValroLin.MVC.View
             }
 
 
-            contentPagination.SetCurrentIndex(currentInfo.index / 4);
+            contentPagination.SetCurrentIndex(currentInfo.index / ITEMS_PER_PAGE);
         }
 
         internal int GetListLength()
@@ -355,7 +355,7 @@ namespace ValroLin.MVC.View
             // A new page enters at 1 only if items exist two pages ahead of the old index.
             if (currentInfo.index + ITEMS_PER_PAGE < sortedViewModels.Length)
             {
-	            RectTransform tempPage = CreatePage(currentInfo.index + 4, 1);
+	            RectTransform tempPage = CreatePage(currentInfo.index + ITEMS_PER_PAGE, 1);
 				tempPage.SetAsFirstSibling();
             }
             else
@@ -369,7 +369,7 @@ namespace ValroLin.MVC.View
                 walker.MoveTo(splineTransformer, walker.currentTime - 0.25f, 1f, OnPageReachPosition );
 	            isScrolling = true;
             }
-            contentPagination.SetCurrentIndex(currentInfo.index / 4);
+            contentPagination.SetCurrentIndex(currentInfo.index / ITEMS_PER_PAGE);
         }
 
 	    /// <summary>
@@ -392,7 +392,7 @@ namespace ValroLin.MVC.View
 		    int itemsToShow = ITEMS_PER_PAGE;
 		    if (startItemIndex < 0)
 		    {
-			    itemsToShow = startItemIndex + 4;
+			    itemsToShow = startItemIndex + ITEMS_PER_PAGE;
 			    startItemIndex = 0;
 		    }
 		    else if (startItemIndex + itemsToShow > sortedViewModels.Length)
@@ -559,17 +559,17 @@ namespace ValroLin.MVC.View
         {
             if (left)
             {
-                return currentInfo.index >= 4;
+                return currentInfo.index >= ITEMS_PER_PAGE;
             }
             else
             {
-                if (sortedViewModels.Length % 4 == 0)
+                if (sortedViewModels.Length % ITEMS_PER_PAGE == 0)
                 {
-                    return currentInfo.index < (sortedViewModels.Length / 4 - 1) * 4;
+                    return currentInfo.index < (sortedViewModels.Length / ITEMS_PER_PAGE - 1) * ITEMS_PER_PAGE;
                 }
                 else
                 {
-                    return currentInfo.index < (sortedViewModels.Length / 4) * 4;
+                    return currentInfo.index < (sortedViewModels.Length / ITEMS_PER_PAGE) * ITEMS_PER_PAGE;
                 }
             }
         }

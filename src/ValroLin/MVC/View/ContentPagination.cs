@@ -179,7 +179,7 @@ namespace ValroLin.MVC.View
 			RectTransform rect = this.transform as RectTransform;
 			// Width counts dots plus both arrows: at most 36 + 2 = 38, or pages + 2 for shorter
 			// lists.
-			int numDots = (PAGE_COUNT > 36 ? 38 : PAGE_COUNT + 2);
+			int numDots = (PAGE_COUNT > MAX_DOTS ? MAX_DOTS + 2 : PAGE_COUNT + 2);
 			rect.sizeDelta = new Vector2 (numDots, rect.sizeDelta.y);
 		}
 		

@@ -116,7 +116,7 @@ namespace ValroLin.MVC.View
 			this.contentList.AddElements(cvm, info); 
 			// Pages hold four items, so any start index below 4 lies on the first page and has no
 			// previous page.
-			if (info.index < 4) 
+			if (info.index < ContentList.ITEMS_PER_PAGE) 
 			{
 				previousPage.enabled = false; 
 				previousPage.gameObject.SetActive (false);
@@ -130,7 +130,7 @@ namespace ValroLin.MVC.View
 
 			// Next is offered only if items remain past the end of the page holding info.index;
 			// pages are four items, so index 5 gives page start 4 and needs more than 8 items.
-			if (cvm.Length > info.index / 4 * 4 + 4) 
+			if (cvm.Length > info.index / ContentList.ITEMS_PER_PAGE * ContentList.ITEMS_PER_PAGE + ContentList.ITEMS_PER_PAGE) 
 			{ 
 				nextPage.enabled = true; 
 				nextPage.gameObject.SetActive (true);
