@@ -2,12 +2,9 @@ namespace ValroLin.MVC.Controller
 {
 	public class CategoryViewModel : ViewModel
 	{
-		/// <summary>
-		/// messageType is stored as NodeHash.
-		/// </summary>
-		public CategoryViewModel(int messageType, string id, string text)
+		public CategoryViewModel(int nodeHash, string id, string text)
 		{
-			this.NodeHash = messageType;
+			this.NodeHash = nodeHash;
 			this.ID = id;
 			this.Text = text;			
 		}

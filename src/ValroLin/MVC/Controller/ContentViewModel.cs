@@ -5,12 +5,11 @@ namespace ValroLin.MVC.Controller
 	public class ContentViewModel : ViewModel
 	{
 		/// <summary>
-		/// messageType is stored as NodeHash. A non-null group gets this view model added during
-		/// construction.
+		/// A non-null group gets this view model added during construction.
 		/// </summary>
-		public ContentViewModel(int messageType, string id, string text, string thumbURL, string resourcePath, ContentViewModelGroup group)
+		public ContentViewModel(int nodeHash, string id, string text, string thumbURL, string resourcePath, ContentViewModelGroup group)
 		{
-			this.NodeHash = messageType;
+			this.NodeHash = nodeHash;
 			this.ID = id;
 			this.Text = text;
 			this.ThumbnailURL = thumbURL;

@@ -31,6 +31,6 @@ namespace ValroLin.MVC.View
         void RegisterController(IController controller);
 
         void ShowHotspots(List<HotspotViewModel> hotspotViewModel);
-        void ForceUpdate(bool v);
+        void ForceUpdate(bool forceUpdate);
     }
 }

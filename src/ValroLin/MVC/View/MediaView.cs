@@ -53,19 +53,19 @@ namespace ValroLin.MVC.View
 			HotSpotSelectedAction = hotSpotSelected;
 		}
 
-		public void ViewMedia(MediaViewModel mvm, GuideViewModel guidVM)
+		public void ViewMedia(MediaViewModel mvm, GuideViewModel guideVM)
 		{
 			this.rotatingChildTransform = HeadsetManager.Instance.RotatingChild;
 			this.crosshair.SetTooltipText("Loading...");
-			IMedia medi = CreateMedia (mvm.ResourcePath);
+			IMedia media = CreateMedia (mvm.ResourcePath);
 
 			// The previous media is cleared only once the new one has loaded, so the old scene
 			// stays visible while loading.
-			medi.Show (mvm, Quaternion.Euler (0, rotatingChildTransform.eulerAngles.y, 0), (IMedia loadedMedia) => 
+			media.Show (mvm, Quaternion.Euler (0, rotatingChildTransform.eulerAngles.y, 0), (IMedia loadedMedia) => 
 				{
 					ClearActiveMedia();
 					this.activeMedia = loadedMedia;
-					ShowGuide(guidVM);
+					ShowGuide(guideVM);
 					MonoSingletone<ValroLin.UI.Toast>.Instance.StartToast(mvm.Text, TOAST_DURATION);
 				});
 		}
@@ -100,9 +100,9 @@ namespace ValroLin.MVC.View
 
 		protected IMedia CreateMedia(string resourcePath)
 		{
-			UnityEngine.GameObject gameObject = Resources.Load(resourcePath) as GameObject;
+			UnityEngine.GameObject prefab = Resources.Load(resourcePath) as GameObject;
 
-			GameObject gameObjectInstance = GameObject.Instantiate (gameObject);
+			GameObject gameObjectInstance = GameObject.Instantiate (prefab);
 
 			IMedia media = gameObjectInstance.GetComponent<IMedia> ();
 			if (media == null)

@@ -292,12 +292,12 @@ namespace ValroLin.MVC.View
 		}
 
 
-		public void ShowMedia(MediaViewModel mediaVM, GuideViewModel guidVM, ContentViewModel selectedCVM)
+		public void ShowMedia(MediaViewModel mediaVM, GuideViewModel guideVM, ContentViewModel selectedCVM)
 		{
 			HideCategories();
 			contentView.SetVisibility(false);
 			crosshair.SetHidden(true);
-			mediaView.ViewMedia(mediaVM, guidVM);
+			mediaView.ViewMedia(mediaVM, guideVM);
 			SetSelectedContentItem(selectedCVM);
 			floatingGUI.ActivateTimer();
 			contentView.ShowMediaNav();
@@ -390,7 +390,7 @@ namespace ValroLin.MVC.View
         /// Only targetRotation changes here, and Update then turns the UI smoothly. Just the yaw is
         /// kept, so pitch and roll of the head never tilt the UI.
         /// </summary>
-        private void RecenterView(GazeButton butto)
+        private void RecenterView(GazeButton button)
         {
             float y = MonoSingletone<HeadsetManager>.Instance.RotatingChild.transform.eulerAngles.y;
             Vector3 euler = (new Vector3(0, y, 0));
