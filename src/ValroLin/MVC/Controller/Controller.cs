@@ -417,7 +417,7 @@ namespace ValroLin.MVC.Controller
             // still loaded.
             if (clientRestrictor.CanContentItemGetSelected(panoModel.loc_id))
             {
-                GuideViewModel guideVM = PlayMediaGuides(modelProvider.GetStop(panoModel.stopid));
+                GuideViewModel guideVM = GetMediaGuide(modelProvider.GetStop(panoModel.stopid));
                 view.ShowMedia(media, guideVM, contentVM);
                 view.UpdateNavigation(true, true, true);
             }
@@ -447,7 +447,7 @@ namespace ValroLin.MVC.Controller
         /// Builds at most one guide for a stop; a video guide takes priority over an audio guide.
         /// Returns null when the stop or description is missing or both URLs are empty.
         /// </summary>
-        private GuideViewModel PlayMediaGuides(StopModel stopModel)
+        private GuideViewModel GetMediaGuide(StopModel stopModel)
         {
             if (stopModel != null && stopModel.description != null)
             {
