@@ -29,8 +29,8 @@ public class ScrollingText : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 	private Vector2 originalStartPosition; //Need this to stop "drifting":
 	void Awake()
 	{
-		RectTransform oldT = (RectTransform)textHolder.transform;
-		startPosition = oldT.anchoredPosition;
+		RectTransform textRect = (RectTransform)textHolder.transform;
+		startPosition = textRect.anchoredPosition;
 		originalStartPosition = startPosition;
 
 		isHover = false;
@@ -42,13 +42,13 @@ public class ScrollingText : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 	void OnEnable()
 	{
 		// Make sure the start position is the origion of the transform
-		RectTransform oldT = (RectTransform)textHolder.transform;
-		oldT.anchoredPosition = Vector2.zero;
+		RectTransform textRect = (RectTransform)textHolder.transform;
+		textRect.anchoredPosition = Vector2.zero;
 	}
 
 	void Update () 
 	{
-		RectTransform oldT = (RectTransform)textHolder.transform;
+		RectTransform textRect = (RectTransform)textHolder.transform;
 
 		if (shouldScroll == false)
 		{
@@ -57,18 +57,18 @@ public class ScrollingText : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 
 		if (isHover == true)
 		{
-			oldT.rotation = textRotation;
+			textRect.rotation = textRotation;
 			float newOffsetX = originalStartPosition.x + textHolder.preferredWidth;
 			positionOffset = Vector2.left * newOffsetX;
 		}
 
 		if (isHover == false)
 		{
-			oldT.anchoredPosition = originalStartPosition;
+			textRect.anchoredPosition = originalStartPosition;
 			//Start at three instead of zero so the current set of characters doesn't get moved.
 			//Hack this way in becasue trailing '..' is lost if Wrap Do Not is on.
 			int i = 3;
-			while (textHolder.preferredWidth > oldT.sizeDelta.x)
+			while (textHolder.preferredWidth > textRect.sizeDelta.x)
 				textHolder.text = originalText.Substring(0,originalText.Length-i++) + "...";
 		}
 
@@ -76,40 +76,40 @@ public class ScrollingText : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 		{
 			// Once the text has scrolled its whole scaled width off to the left, it restarts from
 			// one width to the right and the lerp begins anew.
-			if (oldT.anchoredPosition.x <= originalStartPosition.x - (textHolder.preferredWidth * oldT.localScale.x))
+			if (textRect.anchoredPosition.x <= originalStartPosition.x - (textHolder.preferredWidth * textRect.localScale.x))
 			{
-				Debug.Log(textHolder.preferredWidth * oldT.localScale.x);
+				Debug.Log(textHolder.preferredWidth * textRect.localScale.x);
 				timeOfEnter = Time.time;
-				Vector2 swapVec = oldT.anchoredPosition;
-				oldT.anchoredPosition = originalStartPosition + (Vector2.right * textHolder.preferredWidth * oldT.localScale.x);
-				this.startPosition = oldT.anchoredPosition;
-				this.positionOffset = swapVec - oldT.anchoredPosition;
+				Vector2 swapVec = textRect.anchoredPosition;
+				textRect.anchoredPosition = originalStartPosition + (Vector2.right * textHolder.preferredWidth * textRect.localScale.x);
+				this.startPosition = textRect.anchoredPosition;
+				this.positionOffset = swapVec - textRect.anchoredPosition;
 			}
 		}
 
 		if (isHover == true)
 		{
 			// A full pass takes scrollSpeed seconds, so a larger value scrolls more slowly.
-			oldT.anchoredPosition = Vector2.Lerp(startPosition, originalStartPosition + positionOffset, ((Time.time - timeOfEnter) / (scrollSpeed)));
+			textRect.anchoredPosition = Vector2.Lerp(startPosition, originalStartPosition + positionOffset, ((Time.time - timeOfEnter) / (scrollSpeed)));
 		}
 
-		oldT.localRotation = Quaternion.identity;
+		textRect.localRotation = Quaternion.identity;
 
 	}
 
 	public void SetText(string newText)
 	{
-		RectTransform oldT = (RectTransform)textHolder.transform;
+		RectTransform textRect = (RectTransform)textHolder.transform;
 
 		// Back to the start, as Update no longer moves a text that does not scroll.
-		oldT.anchoredPosition = originalStartPosition;
+		textRect.anchoredPosition = originalStartPosition;
 		this.shouldScroll = false;
 		this.originalText = newText;
 		textHolder.text = originalText;
 
 		// Scrolling is enabled only when the full text is wider than the box; OnFocusExit then
 		// applies the truncated resting state.
-		if (textHolder.preferredWidth > oldT.sizeDelta.x)
+		if (textHolder.preferredWidth > textRect.sizeDelta.x)
 		{
 			shouldScroll = true;
 			OnFocusExit ();                                                           
@@ -118,14 +118,14 @@ public class ScrollingText : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 
 	public void OnFocusEnter()
 	{
-		RectTransform oldT = (RectTransform)textHolder.transform;
+		RectTransform textRect = (RectTransform)textHolder.transform;
 		
 		if (shouldScroll == false)
 		{
 			return;
 		}
 
-		textRotation = oldT.rotation;
+		textRotation = textRect.rotation;
 
 		timeOfEnter = Time.time;
 		timeOfExit = Time.time;
@@ -139,14 +139,14 @@ public class ScrollingText : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 		float newPreferredWidth = textHolder.preferredWidth;
 		if (textHolder.alignment == TextAnchor.LowerRight)
 		{
-			oldT.anchoredPosition = oldT.anchoredPosition + new Vector2(newPreferredWidth - originalWidth, 0);
+			textRect.anchoredPosition = textRect.anchoredPosition + new Vector2(newPreferredWidth - originalWidth, 0);
 		}
-		this.startPosition = oldT.anchoredPosition;
+		this.startPosition = textRect.anchoredPosition;
 	}
 
 	public void OnFocusExit()
 	{
-		RectTransform oldT = (RectTransform)textHolder.transform;
+		RectTransform textRect = (RectTransform)textHolder.transform;
 
 		if (shouldScroll == false)
 		{
@@ -156,7 +156,7 @@ public class ScrollingText : MonoBehaviour, IPointerExitHandler, IPointerEnterHa
 		isHover = false;
 		timeOfExit = Time.time;
 		positionOffset = Vector2.zero;
-		startPosition = oldT.anchoredPosition;
+		startPosition = textRect.anchoredPosition;
 	}
 
 	public void OnPointerEnter(PointerEventData eventData)
