@@ -13,7 +13,7 @@ namespace ValroLin.MVC.View
 		public GameObject prevArrow;
 		public GameObject nextArrow;
 
-		private int PAGE_COUNT;
+		private int pageCount;
 		private int currentIndex;
 		private int previousIndex;
 		private int MAX_DOTS = 36;
@@ -32,7 +32,7 @@ namespace ValroLin.MVC.View
 			prev.transform.SetSiblingIndex (0);
 			
 			// Dot count is capped at MAX_DOTS: 50 pages give 36 dots, 10 pages give 10.
-			while (index <= (PAGE_COUNT > MAX_DOTS ? MAX_DOTS : PAGE_COUNT)) {
+			while (index <= (pageCount > MAX_DOTS ? MAX_DOTS : pageCount)) {
 				GameObject go = null;
 				if (index == 1) {
 					go = Instantiate (SelectorDot);
@@ -56,7 +56,7 @@ namespace ValroLin.MVC.View
 
 			prev.GetComponent<UnityEngine.UI.Image>().enabled = false;
 			// 37 equals MAX_DOTS + 1, so the next arrow is shown only when pages exceed one row.
-			if (PAGE_COUNT < 37) {
+			if (pageCount < 37) {
 				next.GetComponent<UnityEngine.UI.Image>().enabled = false;
 			}
 			SetWidth ();
@@ -64,7 +64,7 @@ namespace ValroLin.MVC.View
 
 		public void SetPageCount(int numOfPages){
 			ResetState ();
-			PAGE_COUNT = numOfPages;
+			pageCount = numOfPages;
 			currentIndex = 1;
 			previousIndex = -1;
 			Show ();
@@ -101,7 +101,7 @@ namespace ValroLin.MVC.View
 
 			// Before the last partial row, the row is filled back to MAX_DOTS dots plus the two
 			// arrows. With 80 pages that holds for pages 1 to 72.
-			if (PAGE_COUNT > MAX_DOTS && currentIndex <= (PAGE_COUNT / MAX_DOTS) * MAX_DOTS) {
+			if (pageCount > MAX_DOTS && currentIndex <= (pageCount / MAX_DOTS) * MAX_DOTS) {
 				while (transform.childCount < MAX_DOTS + 2) {
 					int index = transform.childCount;
 					GameObject go = Instantiate (EmptyDot);
@@ -128,18 +128,18 @@ namespace ValroLin.MVC.View
 					child.SetSiblingIndex (0);
 				}
 				else if (child.gameObject.tag == "NextArrow") {
-					if ((((currentIndex - 1) / MAX_DOTS) + 1) * MAX_DOTS < PAGE_COUNT) {
+					if ((((currentIndex - 1) / MAX_DOTS) + 1) * MAX_DOTS < pageCount) {
 						child.GetComponent<UnityEngine.UI.Image>().enabled = true;
 					}
 					else {
 						child.GetComponent<UnityEngine.UI.Image>().enabled = false;
 					}
 					child.SetSiblingIndex (transform.childCount);
-				} else if (child.GetSiblingIndex () != (PAGE_COUNT + 4)) {
+				} else if (child.GetSiblingIndex () != (pageCount + 4)) {
 
 					// On stepping forward into the last partial row, surplus dots are removed.
 					// With 80 pages, moving from 72 to 73 keeps 8 dots.
-					if(currentIndex == (PAGE_COUNT / MAX_DOTS) * MAX_DOTS + 1 && currCount >= (PAGE_COUNT - (PAGE_COUNT / MAX_DOTS) * MAX_DOTS) && previousIndex == currentIndex - 1){
+					if(currentIndex == (pageCount / MAX_DOTS) * MAX_DOTS + 1 && currCount >= (pageCount - (pageCount / MAX_DOTS) * MAX_DOTS) && previousIndex == currentIndex - 1){
 						Destroy(child.gameObject);
 					}
 					else if (currCount == currentIndex - (currentIndex / MAX_DOTS) * MAX_DOTS) {
@@ -179,7 +179,7 @@ namespace ValroLin.MVC.View
 			RectTransform rect = this.transform as RectTransform;
 			// Width counts dots plus both arrows: at most 36 + 2 = 38, or pages + 2 for shorter
 			// lists.
-			int numDots = (PAGE_COUNT > MAX_DOTS ? MAX_DOTS + 2 : PAGE_COUNT + 2);
+			int numDots = (pageCount > MAX_DOTS ? MAX_DOTS + 2 : pageCount + 2);
 			rect.sizeDelta = new Vector2 (numDots, rect.sizeDelta.y);
 		}
 		
