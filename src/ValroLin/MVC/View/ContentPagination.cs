@@ -93,7 +93,7 @@ namespace ValroLin.MVC.View
 			int currCount = 1;
 			int totalCount = 0;
 
-			GameObject obj = null;
+			GameObject selector = null;
 			GameObject emptyObj = null;
 
 			RectTransform rect = this.transform as RectTransform;
@@ -115,7 +115,7 @@ namespace ValroLin.MVC.View
 			foreach (Transform child in this.transform) {
 				
 				if (child.gameObject.tag == "Selector") {
-					obj = child.gameObject;
+					selector = child.gameObject;
 					currCount++;
 				}
 				else if (child.gameObject.tag == "PreviousArrow") {
@@ -152,14 +152,14 @@ namespace ValroLin.MVC.View
 
 			//Reordering dots to show 36 dots at a time
 
-			if (obj != null) {
+			if (selector != null) {
 				int swapIndex = currentIndex;
 				if (swapIndex > MAX_DOTS) {
 					// Maps a page to its slot in the row: page 37 goes to slot 1 and page 40 to
 					// slot 4; sibling 0 is the previous arrow.
 					swapIndex = ((swapIndex - 1) % MAX_DOTS) + 1;
 				}
-				obj.transform.SetSiblingIndex (swapIndex);
+				selector.transform.SetSiblingIndex (swapIndex);
 			}
 
 			if (emptyObj != null) {
