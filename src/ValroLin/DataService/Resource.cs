@@ -4,12 +4,12 @@ using UnityEngine;
 
 namespace ValroLin.DataService {
     /// <summary>
-    /// A model with an image. URL is gu, or thumbnailURL when gu is empty. The texture comes from
-    /// supplier, the head of a resource provider chain.
+    /// A model with an image. URL is imageURL, or thumbnailURL when imageURL is empty. The texture
+    /// comes from supplier, the head of a resource provider chain.
     /// </summary>
     public abstract class Resource<T> : Model<T>, IResource where T: class, IModel, IResource, new() {
         protected IResourceProvider supplier;
-        protected string            gu;
+        protected string            imageURL;
         protected string            thumbnailURL;
         protected Texture2D         texture;
 
@@ -26,8 +26,8 @@ namespace ValroLin.DataService {
         }
 
         public string URL {
-            get { return string.IsNullOrEmpty(this.gu) ? this.thumbnailURL : this.gu; }
-            set { this.gu = value; }
+            get { return string.IsNullOrEmpty(this.imageURL) ? this.thumbnailURL : this.imageURL; }
+            set { this.imageURL = value; }
         }
 
         public int ResourceID {

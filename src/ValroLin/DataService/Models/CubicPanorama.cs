@@ -93,11 +93,11 @@ namespace ValroLin.DataService.Models {
             // BelongsTo.
             this.actualStopID     = stopID;
             this.title            = title;
-            this.gu               = thumbnailURL;
+            this.imageURL         = thumbnailURL;
             
             // Faces are built only when a thumbnail URL exists. Otherwise both side arrays stay
             // six nulls.
-            if (!string.IsNullOrEmpty(this.gu)) {
+            if (!string.IsNullOrEmpty(this.imageURL)) {
                 // Drops the last 8 characters, so fullSizeURL must be at least 8 long.
                 // "tours/a/pano.jpg" gives "tours/a/cube/4096_0.jpg" through "_5.jpg".
                 cubemapURLSubstr = fullSizeURL.Substring(0,fullSizeURL.Length-8) + "cube/4096_";

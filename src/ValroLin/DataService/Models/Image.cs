@@ -3,7 +3,7 @@ using ValroLin;
 
 namespace ValroLin.DataService.Models {
     /// <summary>
-    /// Image addressed by URL; gu and url both hold it.
+    /// Image addressed by URL; imageURL and url both hold it.
     /// </summary>
     public class Image: Resource<Image> {
         protected string url;
@@ -15,7 +15,7 @@ namespace ValroLin.DataService.Models {
         }
         
         public Image(int id, string url) {
-            this.gu  = url;
+            this.imageURL = url;
             this.id  = id;
             this.url  = url;
         }

@@ -235,7 +235,7 @@ namespace ValroLin.DataService.Models
             this.uniqueId = uniqueId;
             this.name = name;
             this.typeId = typeId;
-            this.gu = url;
+            this.imageURL = url;
             // Always resets to empty first, so a value carried over from earlier is never kept
             // when isEmpty is true.
             this.IsEmpty = true;

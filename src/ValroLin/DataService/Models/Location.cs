@@ -114,8 +114,8 @@ namespace ValroLin.DataService.Models
 
             //use an empty URL if none was given
             var url = json["profileImg"].Value;
-            // Guarantees that gu is never null for full locations, unlike the short form, which
-            // passes profileImg through unchanged.
+            // Guarantees that imageURL is never null for full locations, unlike the short form,
+            // which passes profileImg through unchanged.
             if(url == null)
                 url = string.Empty;
 
@@ -246,7 +246,7 @@ namespace ValroLin.DataService.Models
             this.institutionId = institutionId;
             this.name = name;
             this.isDefault = isDefault;
-            this.gu = url;
+            this.imageURL = url;
         }
 
         /// <summary>

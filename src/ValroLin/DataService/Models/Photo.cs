@@ -154,7 +154,7 @@ namespace ValroLin.DataService.Models
             this.id = id;
             this.title = title;
             this.stopId = stopId;
-            this.gu = thumbnailUrl;
+            this.imageURL = thumbnailUrl;
 
             // Image IDs are derived from the photo ID
             int imageId = id * 13;
