@@ -29,12 +29,12 @@ namespace ValroLin.DataService.Models {
 
             this.Init(
                 json["id"].AsInt,
-                (string)json["internalid"],
+                json["internalid"],
                 json["loc_id"].AsInt,
                 json["stopid"].AsInt,
-                (string)json["title"],
-                (string)json["path"].AsArray[0],
-                (string)json["thumbnail"]
+                json["title"],
+                json["path"].AsArray[0],
+                json["thumbnail"]
             );
         }
         
