@@ -103,7 +103,7 @@ namespace ValroLin.DataService.Models {
                 cubemapURLSubstr = fullSizeURL.Substring(0,fullSizeURL.Length-8) + "cube/4096_";
                 // Each panorama reserves 13 ids from id*13+1. Id 2 gets full faces 27..32 and low
                 // faces 33..38, so panoramas never share face ids.
-                int sideID       = (this.id*13)+1;
+                int sideID       = (this.id*Panorama.IMAGE_ID_MULTIPLIER)+1;
                 while(sideCount < 6)
                 {
                     this.SidesFull[sideCount] = new Image(sideID,cubemapURLSubstr + sideCount.ToString() + ".jpg");
