@@ -77,7 +77,7 @@ namespace ValroLin.DataService {
             
             // Each Find gets its slot index bound via Curry. Every arrival rescans all slots: with
             // 3 ids, the list is built on the third arrival.
-            Action <int, T> temp = delegate(int index, T item) {
+            Action <int, T> fillSlot = delegate(int index, T item) {
                 items[index] = item;
 
                 for(int i = 0; i < count; i++) {
@@ -98,7 +98,7 @@ namespace ValroLin.DataService {
             int j = 0;
             
             foreach (int id in ids) {
-                this.provider.Find<T>(id, temp.Curry(j));
+                this.provider.Find<T>(id, fillSlot.Curry(j));
                 j++;
             }
         }
