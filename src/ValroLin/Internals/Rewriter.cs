@@ -160,8 +160,7 @@ namespace ValroLin.Internals
                     var old = Bind(node.model);
                     var list = RewriteAll(value);
                     node.Connect(list);
-                    var b = node.model == Model.Photo && node.connections.Count == 26;
-                    if (b)
+                    if (node.model == Model.Photo && node.connections.Count == 26)
                         Debug.Log(rules.First().ToString());
                     Bind(old);
                 }
