@@ -135,13 +135,13 @@ namespace ValroLin.Internals
                 new Rule<string, JSONData>((JSONData value, Node node) => { node.id = new Id(Model.Stop, value); }, (string key, JSONData value) => { return key == "stopid"; }, Model.Stop),
 				new Rule<string, JSONClass>((JSONClass value) => { return new Node(Model.Photo, value); }, (string key, JSONClass value) => { return value.Contains("photoid"); }, Model.Stop),
                 new Rule<string, JSONData>((JSONData value, Node node) => { node.id = new Id(Model.Photo, value); }, (string key, JSONData value) => { return key == "photoid"; }, Model.Photo),
-                new Rule<string, JSONData>((JSONData value) => { return new Reference<Image>((string)(JSONNode)value, WWWRuleset(), "full image"); }, (string key, JSONData value) => { return key == string.Empty && value.Contains("http"); }, Model.Photo),
+                new Rule<string, JSONData>((JSONData value) => { return new Reference<Image>((string)value, WWWRuleset(), "full image"); }, (string key, JSONData value) => { return key == string.Empty && value.Contains("http"); }, Model.Photo),
                 new Rule<string, JSONClass>((JSONClass value) => { return new Node(Model.Video, value); }, (string key, JSONClass value) => { return value.Contains("videoid"); }, Model.Stop),
                 new Rule<string, JSONData>((JSONData value, Node node) => { node.id = new Id(Model.Video, value); }, (string key, JSONData value) => { return key == "id"; }, Model.Video),
                 new Rule<string, JSONClass>((JSONClass value) => { return new Node(Model.Panorama, value); }, (string key, JSONClass value) => { return value.Contains("internalid"); }, Model.Stop),
                 new Rule<string, JSONData>((JSONData value, Node node) => { node.id = new Id(Model.Panorama, value); }, (string key, JSONData value) => { return key == "id"; }, Model.Panorama),
-                new Rule<string, JSONData>((JSONData value) => { return new Reference<Image>((string)(JSONNode)value, WWWRuleset(), "full image"); }, (string key, JSONData value) => { return key == "path"; }, Model.Panorama),
-                new Rule<string, JSONData>((JSONData value) => { return new Reference<Image>((string)(JSONNode)value, WWWRuleset(), "thumbnail"); }, (string key, JSONData value) => { return key == "thumbnail" || key == "profileImg"; }, Model.Any),
+                new Rule<string, JSONData>((JSONData value) => { return new Reference<Image>((string)value, WWWRuleset(), "full image"); }, (string key, JSONData value) => { return key == "path"; }, Model.Panorama),
+                new Rule<string, JSONData>((JSONData value) => { return new Reference<Image>((string)value, WWWRuleset(), "thumbnail"); }, (string key, JSONData value) => { return key == "thumbnail" || key == "profileImg"; }, Model.Any),
                 new Rule<string, JSONData>((JSONData value, Node node) => { node.name = value; }, (string key, JSONData value) => { return key == "title" || key == "name"; }, Model.Any),
 				new Rule<string, JSONNode>((JSONNode value) => { return rewriter.RewriteAll(value); }, (string key, JSONNode value) => { return value is IEnumerable; }, Model.Any)
             };
