@@ -177,7 +177,7 @@ namespace ValroLin.Internals
             var ruleset = new IRule[]
             {
                 new Rule<string, WWW>((WWW value) => { var node = AdvancedRuleset().Rewrite(SimpleJSON.JSON.Parse(value.text)).First() as Node; return node.connections.ToList(); }, (string key, WWW value) => { return key == "full location"; }, Model.Any),
-                new Rule<string, WWW>((WWW value) => { var node = AdvancedRuleset().Rewrite(SimpleJSON.JSON.Parse(value.text)); return node; }, (string key, WWW value) => { return key == "node"; }, Model.Any),
+                new Rule<string, WWW>((WWW value) => { return AdvancedRuleset().Rewrite(SimpleJSON.JSON.Parse(value.text)); }, (string key, WWW value) => { return key == "node"; }, Model.Any),
                 new Rule<string, WWW>((WWW value) => { return Utilities.Create<Image>(value.texture); }, (string key, WWW value) => { return key == "thumbnail" || key.Contains("image"); }, Model.Any),
 				new Rule<string, WWW>((WWW value) => { return (List<Object>)null; }, (string key, WWW value) => { return !value.Success(); }, Model.None),
             };
@@ -191,7 +191,6 @@ namespace ValroLin.Internals
         /// </summary>
         private void RootTest()
         {
-            var arule = AdvancedRuleset();
             var wrule = WWWRuleset();
             string url = "http://dev2.valrolin.com/api/3.0.1.0/Request/institution/?devicename=gearvr&app=VR&locations=summary&profileImg=panorama";
             var node = new Node(Model.None);
