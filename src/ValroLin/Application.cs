@@ -131,13 +131,13 @@ namespace ValroLin {
             this.Register<VideoPlayer>();
             this.Register<VideoGuide>();
             
-            VideoGuide VG = this.Resolve<VideoGuide>();
-            VG.Init(this.Resolve<HeadsetManager>(), this.Resolve<VideoPlayer>());
+            VideoGuide videoGuide = this.Resolve<VideoGuide>();
+            videoGuide.Init(this.Resolve<HeadsetManager>(), this.Resolve<VideoPlayer>());
             
             string deviceID           = SystemInfo.deviceUniqueIdentifier;
             // Built after the URL because the session takes it.
-            Session sesh              = new Session(this.url, deviceID, sessionPath);
-            this.Register<Session>(sesh);
+            Session session           = new Session(this.url, deviceID, sessionPath);
+            this.Register<Session>(session);
         }
 
         void Start() 
