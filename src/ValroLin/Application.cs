@@ -248,7 +248,7 @@ namespace ValroLin {
             if (! this.store.ContainsKey(typeof(T))) {
                 if (typeof(T).IsSubclassOf(typeof(MonoBehaviour))) {
                     
-                    System.Object obj = (System.Object)FindObjectOfType(typeof(T));
+                    System.Object obj = FindObjectOfType(typeof(T));
 
                     if ( ReferenceEquals(obj, null) ) {
                        GameObject template = Resources.Load("App/" + typeof(T).Name) as GameObject;
