@@ -50,9 +50,9 @@ namespace ValroLin {
 		/// </summary>
 		protected void SetUserID() {
 			//	encode the device ID into ASCII bytes
-			byte[]		idUnicode	= System.Text.Encoding.ASCII.GetBytes(SystemInfo.deviceUniqueIdentifier);
+			byte[]		idBytes		= System.Text.Encoding.ASCII.GetBytes(SystemInfo.deviceUniqueIdentifier);
 			//	convert the bytes to base 64
-			string		id			= Convert.ToBase64String(idUnicode);
+			string		id			= Convert.ToBase64String(idBytes);
 
 			//	call the user setter method with the id
 			UnityEngine.Analytics.Analytics.SetUserId(id);
@@ -138,10 +138,10 @@ namespace ValroLin {
 			//	check results
 			CheckResult(status);
 		}
-		public void PhotoSelected(Photo cubic) {
+		public void PhotoSelected(Photo photo) {
 
 		}
-		public void VideoSelected(Video cubic) {
+		public void VideoSelected(Video video) {
 
 		}
 		public void CubicPanoramaSelected(CubicPanorama cubic) {
