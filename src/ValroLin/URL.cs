@@ -93,8 +93,7 @@ namespace ValroLin
 
 		public string For( string name, int id )
 		{
-			string url =  Make( "Find Model", application.Version.ToString(), name, id.ToString(), headset.GetActiveCameraName() );
-			return url;
+			return Make( "Find Model", application.Version.ToString(), name, id.ToString(), headset.GetActiveCameraName() );
 		}
 		
 		public string For( string userKey, string sessionId, int locationId )

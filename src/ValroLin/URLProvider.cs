@@ -32,8 +32,7 @@ namespace ValroLin
         public string LocationURL(int id)
         {
             // Requests the ".fullTour" variant, so the reply contains tours, stops, and media.
-            string url = string.Format(findTemplate, environment, version, ModelType.location.ToString() + ".fullTour", id, headsetManager.GetActiveCameraName());
-            return url;
+            return string.Format(findTemplate, environment, version, ModelType.location.ToString() + ".fullTour", id, headsetManager.GetActiveCameraName());
         }
     }
 }
