@@ -18,12 +18,12 @@ namespace ValroLin.DataService.Models
         /// </summary>
         protected string title;
         /// <summary>
-        /// Never assigned in the code shown, so LocationID stays 0.
+        /// Never assigned, so LocationID stays 0.
         /// </summary>
         protected int locationId;
         protected int stopId;
         /// <summary>
-        /// Never assigned in the code shown, so AspectRatio and MaxWidth stay 0.
+        /// Never assigned, so AspectRatio and MaxWidth stay 0.
         /// </summary>
         protected float aspectRatio;
         protected int maxWidth;
