@@ -309,7 +309,7 @@ namespace ValroLin.Services
 
         private bool ValidatedWWW(WWW www)
         {
-            return string.IsNullOrEmpty(www.error) ? true : false;
+            return string.IsNullOrEmpty(www.error);
         }
 
         struct DownloadableObject

@@ -158,7 +158,7 @@ namespace ValroLin.DataService.Models
                 else
                     json["isEmpty"] = data;
             }
-            get { return isEmpty == 1 ? true : false; }
+            get { return isEmpty == 1; }
         }
 
         /// <summary>
