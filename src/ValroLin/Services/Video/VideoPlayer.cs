@@ -23,7 +23,7 @@ namespace ValroLin.Services.Video
 
 		private bool isPaused;
 
-		bool mAutoPLay;
+		bool mAutoPlay;
 
 		public bool m_bLoop = false;
 
@@ -83,7 +83,7 @@ namespace ValroLin.Services.Video
 			Debug.logger.Log(link);
 			mVideoScreen = screen;
 			mVideoControl = videoController;
-			mAutoPLay = autoPlay;
+			mAutoPlay = autoPlay;
 			CurrentVideoLink = link;
 
 			if(mVideoControl != null)
@@ -134,7 +134,7 @@ namespace ValroLin.Services.Video
 			}
 
 
-			if(mAutoPLay)
+			if(mAutoPlay)
 			{
 				// Autoplay runs as a coroutine so StopCurrentVideo can cancel it.
 				StartCoroutine(WaitAndStart(0));
