@@ -96,12 +96,12 @@ namespace ValroLin.Services.Video
             Debug.Log("Windows Video Plugin : Call_Load");
             // The native call returns an ANSI string of the form "WIDTHxHEIGHT", for example
             // "1920x1080" gives width 1920 and height 1080.
-            IntPtr url = LoadVideoFromUrl(strFileName);
-            String temp = Marshal.PtrToStringAnsi(url);
+            IntPtr sizePtr = LoadVideoFromUrl(strFileName);
+            String size = Marshal.PtrToStringAnsi(sizePtr);
 
             // A string with no 'x' makes dimension[1] throw, and non-numeric parts make
             // Convert.ToInt32 throw, so Call_Load can throw rather than return false.
-            string[] dimension = temp.Split('x');
+            string[] dimension = size.Split('x');
             int width = Convert.ToInt32(dimension[0]);
             int height = Convert.ToInt32(dimension[1]);
 
