@@ -332,7 +332,7 @@ namespace ValroLin.Services
 
         class ThreadInfo
         {
-            public string Url { get; set; }
+            public string FilePath { get; set; }
             public byte[] Data { get; set; }
         }
 
@@ -355,7 +355,7 @@ namespace ValroLin.Services
             string uri = cacheDirectory + itemName;
             
             ThreadInfo info = new ThreadInfo();
-            info.Url = uri;
+            info.FilePath = uri;
             info.Data = data;
 
             // The write runs on a pool thread. WriteAllBytes replaces any file already at that
@@ -366,17 +366,17 @@ namespace ValroLin.Services
         void WriteToFileThread(System.Object o)
         {
 			ThreadInfo info = o as ThreadInfo;
-			lock (writeLock) File.WriteAllBytes(info.Url, info.Data);
+			lock (writeLock) File.WriteAllBytes(info.FilePath, info.Data);
         }
 
-        private bool IsCached(string url)
+        private bool IsCached(string path)
         {
 			// With caching off, files are still written, but they are never read back as a
 			// fallback.
 			if (!this.UseCache)
 				return false;
 			
-			if (File.Exists(url))
+			if (File.Exists(path))
             {
                 return true;
             }
