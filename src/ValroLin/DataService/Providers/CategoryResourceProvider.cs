@@ -47,7 +47,6 @@ namespace ValroLin.DataService.Providers
                     
         protected override void _Find<T>(T item, Action<T, Texture2D> callback)
         {
-            var type = typeof(T).FullName;
             Texture2D texture = null;
             // The model ID is cast straight to the enum, so category IDs must line up with the
             // Category.Names values.
