@@ -29,12 +29,12 @@ namespace ValroLin.DataService.Models {
 
             this.Init(
                 json["id"].AsInt,
-                (string)json["internalid"],
+                json["internalid"],
                 json["loc_id"].AsInt,
                 json["stopid"].AsInt,
-                (string)json["title"],
-                (string)json["path"].AsArray[0],
-                (string)json["thumbnail"]
+                json["title"],
+                json["path"].AsArray[0],
+                json["thumbnail"]
             );
         }
         
@@ -93,17 +93,17 @@ namespace ValroLin.DataService.Models {
             // BelongsTo.
             this.actualStopID     = stopID;
             this.title            = title;
-            this.gu               = thumbnailURL;
+            this.imageURL         = thumbnailURL;
             
             // Faces are built only when a thumbnail URL exists. Otherwise both side arrays stay
             // six nulls.
-            if (!string.IsNullOrEmpty(this.gu)) {
+            if (!string.IsNullOrEmpty(this.imageURL)) {
                 // Drops the last 8 characters, so fullSizeURL must be at least 8 long.
                 // "tours/a/pano.jpg" gives "tours/a/cube/4096_0.jpg" through "_5.jpg".
                 cubemapURLSubstr = fullSizeURL.Substring(0,fullSizeURL.Length-8) + "cube/4096_";
                 // Each panorama reserves 13 ids from id*13+1. Id 2 gets full faces 27..32 and low
                 // faces 33..38, so panoramas never share face ids.
-                int sideID       = (this.id*13)+1;
+                int sideID       = (this.id*Panorama.IMAGE_ID_MULTIPLIER)+1;
                 while(sideCount < 6)
                 {
                     this.SidesFull[sideCount] = new Image(sideID,cubemapURLSubstr + sideCount.ToString() + ".jpg");

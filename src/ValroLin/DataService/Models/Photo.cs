@@ -18,12 +18,12 @@ namespace ValroLin.DataService.Models
         /// </summary>
         protected string title;
         /// <summary>
-        /// Never assigned in the code shown, so LocationID stays 0.
+        /// Never assigned, so LocationID stays 0.
         /// </summary>
         protected int locationId;
         protected int stopId;
         /// <summary>
-        /// Never assigned in the code shown, so AspectRatio and MaxWidth stay 0.
+        /// Never assigned, so AspectRatio and MaxWidth stay 0.
         /// </summary>
         protected float aspectRatio;
         protected int maxWidth;
@@ -154,7 +154,7 @@ namespace ValroLin.DataService.Models
             this.id = id;
             this.title = title;
             this.stopId = stopId;
-            this.gu = thumbnailUrl;
+            this.imageURL = thumbnailUrl;
 
             // Image IDs are derived from the photo ID
             int imageId = id * 13;
